@@ -1,0 +1,11 @@
+/*
+ * Empty view controller that adds nothing to ViewController.
+ */
+using UnityEngine;
+
+namespace Evtelio.UI
+{
+    public class ParkSelectionController : ViewController
+    {
+	}
+}
