@@ -1,0 +1,12 @@
+namespace Services.Response
+{
+    public enum ServiceError
+    {
+        ErrorNone,
+        ErrorNetwork,
+        ErrorStatusCode,
+        ErrorParsing,
+        ErrorValidation,
+        ErrorMockup
+    }
+}

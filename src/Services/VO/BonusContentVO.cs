@@ -1,0 +1,9 @@
+using Newtonsoft.Json;
+
+namespace Services.VO
+{
+    [JsonObject(memberSerialization: MemberSerialization.OptIn)]
+    public class BonusContentVO : BaseVO
+    {
+    }
+}
