@@ -6,10 +6,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using Services.VO;
-using UnityGoogleDrive;
-using Ionic.Zlib;
 using System;
-using Evtelio.Analytics;
 
 /// <summary>
 /// Shows dataList three entries per page. It uses two layout groups, A and B, which take turns, so

@@ -69,6 +69,7 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)Components[0]; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; }
+        public int layer { get; set; }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -88,7 +89,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
-            var c = (Component)Activator.CreateInstance(type);
+            var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             Components.Add(c);
             if (activeInHierarchy) Engine.Activate(this);
@@ -347,6 +348,7 @@ namespace UnityEngine
             var live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<MonoBehaviour>())
                 .Where(b => b.enabled && b.onEnabled).ToList();
             foreach (var b in live.Where(b => !b.started && !b.destroyed)) { b.started = true; Call(b, "Start"); }
+            foreach (var b in live.Where(Alive)) Call(b, "FixedUpdate");
             foreach (var b in live.Where(Alive)) Call(b, "Update");
             foreach (var b in live.Where(Alive))
             {

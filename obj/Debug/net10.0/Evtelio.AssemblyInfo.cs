@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+4e19b7f850b508d8a8935bdb423a1471f9a93a67")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+a5b5d2d6f56e8ca0ec4d80e18ce0b9731dccf37d")]
 [assembly: System.Reflection.AssemblyProductAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

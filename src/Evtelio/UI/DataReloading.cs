@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Evtelio.Services.GoogleAnalytics;
 using Evtelio.Utils;
 using UnityEngine;
-using UnityEngine.Assertions.Must;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Net.NetworkInformation;
 using Evtelio;
-using M4dGUI;
-using Cryptography;
 using Evtelio.UI;
 using UnityEngine.SceneManagement;
 

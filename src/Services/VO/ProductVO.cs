@@ -19,6 +19,8 @@ namespace Services.VO
             Published,
             [EnumMember(Value = "STATE_ARCHIVED")]
             Archived,
+            [EnumMember(Value = "STATE_BOUGHT")]
+            Bought,
             /// <summary>
             /// Unknown is never produced by the converter because it has no EnumMember value. It
             /// only marks a product whose JSON left out "state".

@@ -1,0 +1,8 @@
+using System;
+
+namespace Evtelio.Event
+{
+    public class VideoErrorEventArgs : EventArgs
+    {
+    }
+}

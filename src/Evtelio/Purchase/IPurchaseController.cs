@@ -1,0 +1,6 @@
+namespace Evtelio.Purchase
+{
+    public interface IPurchaseController
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Evtelio.QRCode
+{
+    public class QRCodeController : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Evtelio.Services.GoogleAnalytics
+{
+    public static class Event
+    {
+    }
+}
