@@ -22,4 +22,12 @@ public class BaseViewObject : MonoBehaviour
     protected virtual void OnDataChanged()
     {
     }
+
+    /// <summary>
+    /// Returns Data as T, or null when it holds no T.
+    /// </summary>
+    protected T TryGetDataAs<T>() where T : BaseVO
+    {
+        return data as T;
+    }
 }

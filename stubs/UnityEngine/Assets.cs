@@ -156,6 +156,7 @@ namespace UnityEngine
     }
 
     public class AudioClip : Object { }
+    public static class AudioListener { public static float volume { get; set; } = 1f; }
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }

@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+a5b5d2d6f56e8ca0ec4d80e18ce0b9731dccf37d")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+0d638705f1f9af5ed1572be07164f1575d0c9fc9")]
 [assembly: System.Reflection.AssemblyProductAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
