@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+0d638705f1f9af5ed1572be07164f1575d0c9fc9")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+b8649781d39bf56afabc6894ceda9c2851f5f7c4")]
 [assembly: System.Reflection.AssemblyProductAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
