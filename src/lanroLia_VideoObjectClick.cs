@@ -1,5 +1,23 @@
+using System;
+using Evtelio.UI;
+using Services.VO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
-public class lanroLia_VideoObjectClick : MonoBehaviour
+/// <summary>
+/// Reports a click on a view object with its data, unless the click ended a swipe.
+/// </summary>
+public class lanroLia_VideoObjectClick : MonoBehaviour, IPointerClickHandler
 {
+    public lanroLia_SwipeToSelect assignSwipeControl;
+
+    public BaseVO videoInfo;
+
+    public EventHandler<ViewObjClickEventArgs> OnViewObjClick;
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (assignSwipeControl != null && assignSwipeControl.IsSwiping) return;
+        if (OnViewObjClick != null) OnViewObjClick(this, new ViewObjClickEventArgs(videoInfo));
+    }
 }

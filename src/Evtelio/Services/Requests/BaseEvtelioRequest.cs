@@ -93,7 +93,7 @@ namespace Evtelio.Services.Requests
                     case TargetEnvironment.Production:
                         return "https://backend.example";
 
-                    case TargetEnvironment.Staging:
+                    case TargetEnvironment.Staged:
                         return "http://stage.backend.example";
                     default:
                         return "http://stage.backend.example";
