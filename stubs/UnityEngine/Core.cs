@@ -182,6 +182,7 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName).Invoke(this, null));
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.Done = true; Routines.Remove(routine); } }
+        public void StopCoroutine(string methodName) { foreach (var c in Routines.Where(c => c.Root.GetType().Name.Contains("<" + methodName + ">")).ToList()) StopCoroutine(c); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Routines.Where(c => c.Root == routine).ToList()) StopCoroutine(c); }
         public void StopAllCoroutines() { foreach (var c in Routines.ToList()) StopCoroutine(c); }
 

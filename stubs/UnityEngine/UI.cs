@@ -161,6 +161,7 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public Image image { get { return GetComponent<Image>(); } set { } }
         /// <summary>A tap: invokes onClick when the button can be pressed.</summary>
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsInteractable()) onClick.Invoke(); }
     }

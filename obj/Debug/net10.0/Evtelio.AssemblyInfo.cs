@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+6f722681c36077b28a6778d19be30878496dd7ee")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+d6096ded9926fed5bd4196524b462fe10712bea2")]
 [assembly: System.Reflection.AssemblyProductAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
