@@ -17,7 +17,9 @@ public class lanroLia_CameraManager : MonoBehaviour
         Oculus = 0,
         Cardboard = 1,
         MonoScreenCamera = 2,
-        Daydream = 3
+        Daydream = 3,
+        None = 4,
+        OculusDevice = 5
     }
 
     //Child Objects with the camera

@@ -70,6 +70,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+        public void Rotate(Vector3 euler, Space relativeTo) { if (relativeTo == Space.Self) Rotate(euler); else rotation = Quaternion.Euler(euler) * rotation; }
         public void LookAt(Transform target) { }
         public void LookAt(Vector3 worldPosition) { }
         public Vector3 TransformPoint(Vector3 p) { return localPosition + p; }

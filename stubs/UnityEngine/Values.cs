@@ -253,7 +253,8 @@ namespace UnityEngine
     }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
 
-    public enum KeyCode { None, Escape, Space, Return, Mouse0 }
+    public enum KeyCode { None, Escape, Space, Return, Mouse0, C, Keypad0 }
+    public enum Space { World, Self }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
@@ -278,6 +279,7 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Length; } }
         public static Gyroscope gyro { get; } = new Gyroscope();
         public static bool GetKeyDown(KeyCode key) { return KeysDown.Contains(key); }
+        public static bool GetKeyDown(string name) { KeyCode key; return System.Enum.TryParse(name, true, out key) && GetKeyDown(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetKey(KeyCode key) { return KeysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return MouseButtonsDown.Contains(button); }

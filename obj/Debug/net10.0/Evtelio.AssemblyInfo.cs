@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+d6096ded9926fed5bd4196524b462fe10712bea2")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+85820b59334fd798b06e67e07d3d7563a240d5b7")]
 [assembly: System.Reflection.AssemblyProductAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Evtelio")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
