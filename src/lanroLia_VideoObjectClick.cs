@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Reports a click on a view object with its data, unless the click ended a swipe.
+/// Reports a click on a view object with its data.
 /// </summary>
 public class lanroLia_VideoObjectClick : MonoBehaviour, IPointerClickHandler
 {
@@ -17,7 +17,6 @@ public class lanroLia_VideoObjectClick : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (assignSwipeControl != null && assignSwipeControl.IsSwiping) return;
         if (OnViewObjClick != null) OnViewObjClick(this, new ViewObjClickEventArgs(videoInfo));
     }
 }
