@@ -690,7 +690,7 @@ public class MenuSwitcher : MonoBehaviour
     #endregion
 
     #region Dialog Shower
-    public void ShowCardboardDialog(Action<bool> responseAction)
+    public void ShowCardboardDialog(Action<bool> responseAction = null)
     {
         if (CardboardQuestionDialog != null)
         {

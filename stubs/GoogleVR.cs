@@ -3,7 +3,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-public class GvrEditorEmulator : MonoBehaviour { }
+public class GvrEditorEmulator : MonoBehaviour { public Camera m_camera; }
 public class GvrPointerInputModule : BaseInputModule { }
 
 public static class GvrController

@@ -46,6 +46,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Clone(original, parent); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null); }
         public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
     }
@@ -169,6 +170,7 @@ namespace UnityEngine
         internal bool awoken, started, onEnabled;
         internal readonly List<Coroutine> Routines = new List<Coroutine>();
         internal readonly List<KeyValuePair<string, float>> Invokes = new List<KeyValuePair<string, float>>();
+        internal readonly Dictionary<string, float> Repeats = new Dictionary<string, float>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -187,8 +189,9 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (var c in Routines.ToList()) StopCoroutine(c); }
 
         public void Invoke(string methodName, float time) { Invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
-        public void CancelInvoke() { Invokes.Clear(); }
-        public void CancelInvoke(string methodName) { Invokes.RemoveAll(i => i.Key == methodName); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invoke(methodName, time); Repeats[methodName] = repeatRate; }
+        public void CancelInvoke() { Invokes.Clear(); Repeats.Clear(); }
+        public void CancelInvoke(string methodName) { Invokes.RemoveAll(i => i.Key == methodName); Repeats.Remove(methodName); }
         public bool IsInvoking(string methodName) { return Invokes.Any(i => i.Key == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
@@ -356,6 +359,8 @@ namespace UnityEngine
                 foreach (var i in b.Invokes.Where(i => i.Value <= Time.time).ToList())
                 {
                     b.Invokes.Remove(i);
+                    float rate;
+                    if (b.Repeats.TryGetValue(i.Key, out rate)) b.Invokes.Add(new KeyValuePair<string, float>(i.Key, i.Value + rate));
                     Call(b, i.Key);
                 }
                 foreach (var c in b.Routines.ToList()) if (Alive(b)) c.Step();
@@ -423,6 +428,7 @@ namespace UnityEngine
                 mb.awoken = mb.started = mb.onEnabled = false;
                 typeof(MonoBehaviour).GetField("Routines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mb, new List<Coroutine>());
                 typeof(MonoBehaviour).GetField("Invokes", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mb, new List<KeyValuePair<string, float>>());
+                typeof(MonoBehaviour).GetField("Repeats", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mb, new Dictionary<string, float>());
             }
             return cc;
         }

@@ -555,7 +555,7 @@ namespace Evtelio.UI
     #region PrivateDependentProcedures
     void PlayVideo() {
       // The fake first frame is requested before Play on the native 360 camera.
-      if (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.deviceUsed.native360Cam) { VideoSetup.Instance.CurrentMediaPlayer.fakeFirstFrame(); }
+      if (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera) { VideoSetup.Instance.CurrentMediaPlayer.fakeFirstFrame(); }
       VideoSetup.Instance.Play();
       State = ViewState.Buffering;
     }

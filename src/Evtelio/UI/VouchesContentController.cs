@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Services.VO;
 using Evtelio.QRCode;
+using Services;
 
 ///<summary>
 /// The Voucher Detail Content

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class LocalizationSupport
 {
-    private const string LanguageKey = "language";
+    public const string LanguageKey = "language";
     private static Dictionary<string, string> strings;
     private static SystemLanguage? loadedLanguage;
 
