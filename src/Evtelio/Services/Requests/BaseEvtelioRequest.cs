@@ -86,6 +86,10 @@ namespace Evtelio.Services.Requests
         {
             get
             {
+                // EVTELIO_BACKEND_URL, when set, points every environment at that backend instead.
+                var backendUrl = System.Environment.GetEnvironmentVariable("EVTELIO_BACKEND_URL");
+                if (!string.IsNullOrEmpty(backendUrl)) return backendUrl;
+
                 // Only Production uses HTTPS. Staging, Mockup and any other value go to the
                 // staging host.
                 switch (Environment)
