@@ -50,5 +50,7 @@ public class EvtelioGame : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        // The stored data is read and refreshed from the backend once the proxy's client exists.
+        serviceProxy.OnInitialized += (sender, args) => serviceProxy.PrepareData();
     }
 }

@@ -9,4 +9,14 @@ public class LanguageSelector : MonoBehaviour
     {
         get { return PlayerPrefs.HasKey(LocalizationSupport.LanguageKey); }
     }
+
+    /// <summary>
+    /// Keeps the language a button of the screen passes (an index into
+    /// LocalizationSupport.Languages) and opens the main menu.
+    /// </summary>
+    public void SelectLanguage(int index)
+    {
+        LocalizationSupport.CurrentLanguage = LocalizationSupport.Languages[index];
+        MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.MainMenue);
+    }
 }

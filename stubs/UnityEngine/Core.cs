@@ -116,7 +116,9 @@ namespace UnityEngine
         public T GetComponent<T>() { return Components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return Components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return Components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        // The object's own component counts even while it is inactive (the menu finds a hidden
+        // screen's animator this way before showing it); children must be active.
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return Components.OfType<T>().Concat(GetComponentsInChildren<T>(includeInactive)).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return transform.Descendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)

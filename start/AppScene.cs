@@ -1,0 +1,264 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Evtelio.QRCode;
+using Evtelio.Services;
+using Evtelio.UI;
+using Evtelio.Views;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Evtelio.Start
+{
+    /// <summary>
+    /// Does what Unity and the app's scene would: creates the GameObjects with the app's
+    /// components, fills every serialized field with a created object (as the scene's references
+    /// do), wires a button to each click handler of a screen and then activates the scene, so
+    /// Awake, OnEnable and Start run on filled fields.
+    /// </summary>
+    public class AppScene
+    {
+        // Components the scene holds once; a field of such a type points at that one object.
+        private readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
+        private readonly GameObject root = new GameObject("Scene");
+        private readonly GameObject prefabs = new GameObject("Prefabs");
+
+        public AppScene()
+        {
+            root.SetActive(false);
+            prefabs.SetActive(false);
+
+            var game = Add<EvtelioGame>("EvtelioGame");
+            foreach (var type in new[] { typeof(VideoSetup), typeof(UiSFX), typeof(DownloadTools), typeof(VoucherSetup), typeof(ImageCache) })
+            {
+                Add(type, type.Name);
+            }
+            var eventSystem = Add<EventSystem>("EventSystem").gameObject;
+            eventSystem.AddComponent<StandaloneInputModule>();
+            eventSystem.AddComponent<VRInputModule>();
+            eventSystem.AddComponent<GvrPointerInputModule>();
+
+            var menu = Add<MenuSwitcher>("Menu");
+            Screens = Enum.GetValues(typeof(MenuSwitcher.Screen)).Cast<MenuSwitcher.Screen>().Where(s => s >= 0).OrderBy(s => (int)s)
+                .Select(s => Child(menu.transform, s.ToString())).ToArray();
+            Set(menu, "Screens", Screens);
+
+            var languages = Screen(MenuSwitcher.Screen.FreeToUse, typeof(LanguageSelector)).GetComponent<LanguageSelector>();
+            for (int i = 0; i < LocalizationSupport.Languages.Length; i++)
+            {
+                var index = i;
+                ((Button)Create(typeof(Button), languages.transform, LocalizationSupport.Languages[i].ToString())).onClick.AddListener(() => languages.SelectLanguage(index));
+            }
+            Screen(MenuSwitcher.Screen.MainMenue, typeof(MainMenueController), typeof(ShareFunction));
+            Pager(Screen(MenuSwitcher.Screen.VideoSelection, typeof(VideoSelectionController)), typeof(VideoViewObjectComponent));
+            Screen(MenuSwitcher.Screen.VideoDetail, typeof(VideoDetailController), typeof(VideoContentPreview));
+            Pager(Screen(MenuSwitcher.Screen.CategorySelection, typeof(CoasterCategorySelectionController)), typeof(CoasterViewObjectComponent));
+            Pager(Screen(MenuSwitcher.Screen.CoasterSelection, typeof(CoasterSelectionController)), typeof(CoasterViewObjectComponent));
+            Screen(MenuSwitcher.Screen.Settings, typeof(SettingsController));
+            Screen(MenuSwitcher.Screen.Impressum, typeof(ImpressumController));
+            Screen(MenuSwitcher.Screen.QRCode, typeof(QRCodeTestController));
+            var voucher = Screen(MenuSwitcher.Screen.VoucherDetail, typeof(VoucherDetailController), typeof(VouchesContentController));
+            Set(voucher.GetComponent<VouchesContentController>(), "qrRenderSystem", Prefab("QRRenderSystem", typeof(RenderQRController)));
+            Pager(Screen(MenuSwitcher.Screen.VoucherSelection, typeof(VoucherSelectionController)), typeof(VoucherViewObjectComponent));
+            Pager(Screen(MenuSwitcher.Screen.TicketSelection, typeof(TicketSelectionController)), typeof(CoasterViewObjectComponent));
+            Screen(MenuSwitcher.Screen.TicketDetail, typeof(TicketDetailController), typeof(TicketContentPreview));
+            Screen(MenuSwitcher.Screen.GiftCode, typeof(GiftCodeController));
+
+            Set(Add<PopupDialog>("PopupDialog"), "buttonPref", Prefab("PopupButton", typeof(Button)));
+            var intro = Add<IntroController>("Intro");
+            intro.gameObject.AddComponent<Canvas>();
+            var preloading = Add<PreloadingIntro>("PreloadingIntro");
+            preloading.gameObject.AddComponent<UiGroupAnimator>();
+            Set(intro, "screens", new IntroScreen[] { preloading });
+            Add<LoadingRoomControler>("LoadingRoom");
+            Add<DataReloadingController>("DataReloader").gameObject.AddComponent<Canvas>();
+            Add<OnVRFokusChanged>("VrFocus");
+
+            foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
+            {
+                Fill(component);
+            }
+            // The camera manager switches the render mode of the menu's canvas.
+            var menuSetup = Field(typeof(lanroLia_CameraManager), "menueSetup").GetValue(shared[typeof(lanroLia_CameraManager)]) as GameObject;
+            menuSetup.AddComponent<Canvas>();
+            menuSetup.AddComponent<InitUI_2DMenu>();
+            root.SetActive(true);
+            Game = game;
+        }
+
+        public EvtelioGame Game { get; private set; }
+
+        /// <summary>
+        /// One GameObject per MenuSwitcher.Screen, in the order of its values.
+        /// </summary>
+        public GameObject[] Screens { get; private set; }
+
+        /// <summary>
+        /// The shown screen's GameObject.
+        /// </summary>
+        public GameObject Shown
+        {
+            get { return Screens[(int)MenuSwitcher.Instance.CurrentScreen]; }
+        }
+
+        /// <summary>
+        /// The active buttons of a screen (or of the open popup), by name.
+        /// </summary>
+        public IEnumerable<Button> Buttons(GameObject screen)
+        {
+            return screen.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeInHierarchy);
+        }
+
+        public static void Click(Button button)
+        {
+            button.onClick.Invoke();
+        }
+
+        private GameObject Child(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        private T Add<T>(string name) where T : Component
+        {
+            return (T)Add(typeof(T), name);
+        }
+
+        private Component Add(Type type, string name)
+        {
+            var component = Child(root.transform, name).AddComponent(type);
+            shared[type] = component;
+            return component;
+        }
+
+        private GameObject Screen(MenuSwitcher.Screen screen, params Type[] types)
+        {
+            var go = Screens[(int)screen];
+            go.AddComponent<UiGroupAnimator>();
+            foreach (var type in types)
+            {
+                shared[type] = go.AddComponent(type);
+            }
+            return go;
+        }
+
+        private void Pager(GameObject screen, Type viewObject)
+        {
+            var pager = screen.GetComponent<VideoPager>() ?? screen.AddComponent<VideoPager>();
+            Set(pager, "viewObjectPrefab", Prefab(viewObject.Name, viewObject, typeof(lanroLia_VideoObjectClick)));
+            Set(pager, "pageIndicatorPrefab", Prefab("PageIndicator", typeof(Image)));
+        }
+
+        /// <summary>
+        /// A prefab lies under an inactive holder, so it never runs; its copies do.
+        /// </summary>
+        private GameObject Prefab(string name, params Type[] types)
+        {
+            var go = Child(prefabs.transform, name);
+            foreach (var type in types)
+            {
+                Fill(go.AddComponent(type));
+            }
+            if (go.GetComponent<Button>() != null)
+            {
+                Fill(go.AddComponent<Image>());
+                Child(go.transform, "Label").AddComponent<Text>();
+            }
+            return go;
+        }
+
+        private static void Set(object target, string name, object value)
+        {
+            Field(target.GetType(), name).SetValue(target, value);
+        }
+
+        private static FieldInfo Field(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field != null) return field;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Fills the serialized fields that are still empty as Unity would: strings and lists are
+        /// never null, a reference gets a created object, an array of components five of them. A
+        /// screen's click handlers get a button each.
+        /// </summary>
+        private void Fill(Component component)
+        {
+            for (var type = component.GetType(); type != null && !IsEngineType(type); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsNotSerialized || field.GetValue(component) != null ||
+                        (component is UiGroupAnimator && !field.FieldType.IsArray))
+                    {
+                        continue;
+                    }
+                    var value = Create(field.FieldType, component.transform, field.Name);
+                    if (value != null) field.SetValue(component, value);
+                }
+
+                if (component is ViewController || component is BaseViewObject || component is MainMenueController)
+                {
+                    foreach (var method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
+                        .Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Clicked") && m.GetParameters().Length == 0))
+                    {
+                        var button = (Button)Create(typeof(Button), component.transform, method.Name.Substring(2, method.Name.Length - 9));
+                        var handler = method;
+                        button.onClick.AddListener(() => handler.Invoke(component, null));
+                    }
+                }
+            }
+        }
+
+        private static bool IsEngineType(Type type)
+        {
+            return type.Namespace != null && type.Namespace.StartsWith("UnityEngine");
+        }
+
+        private object Create(Type type, Transform parent, string name)
+        {
+            if (type == typeof(string)) return string.Empty;
+            if (type == typeof(GameObject)) return Child(parent, name);
+            if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type.IsArray)
+            {
+                var element = type.GetElementType();
+                var concrete = typeof(Component).IsAssignableFrom(element) && !element.IsAbstract;
+                var array = Array.CreateInstance(element, concrete ? 5 : 0);
+                for (int i = 0; i < array.Length; i++) array.SetValue(Create(element, parent, name + i), i);
+                return array;
+            }
+            if (!typeof(Component).IsAssignableFrom(type)) return null;
+            if (type == typeof(Renderer)) type = typeof(MeshRenderer);
+            if (type.IsAbstract) return null;
+
+            Component component;
+            if (shared.TryGetValue(type, out component)) return component;
+            component = Child(parent, name).AddComponent(type);
+            if (component is DataReloading) Fill(component.gameObject.AddComponent<UiGroupAnimator>());
+            if (type == typeof(Button))
+            {
+                component.gameObject.AddComponent<Image>();
+                Child(component.transform, "Label").AddComponent<Text>().text = name;
+            }
+            if (!IsEngineType(type))
+            {
+                if (!(component is UiGroupAnimator)) shared[type] = component;
+                Fill(component);
+            }
+            return component;
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Evtelio.Backend;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Evtelio.Start
+{
+    /// <summary>
+    /// The start: runs the backend stand-in on loopback, builds the app's scene and lets a user
+    /// drive it with one command a line (type "help").
+    /// </summary>
+    public static class Program
+    {
+        private const string Help = "screens | show SCREEN | buttons | click NAME | item N | type FIELD TEXT | popup N | back | frames N | state | quit";
+
+        public static void Main(string[] args)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // Each start is a fresh install: its own data folder, so stored data names this backend.
+            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "evtelio-start-" + port);
+            using (var backend = new BackendServer(port))
+            {
+                backend.Start();
+                Environment.SetEnvironmentVariable("EVTELIO_BACKEND_URL", backend.BaseUrl);
+                Console.WriteLine("backend stand-in on " + backend.BaseUrl + "; " + Help);
+
+                var scene = new AppScene();
+                Run(200);
+                string line;
+                while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+                {
+                    try
+                    {
+                        Execute(scene, line.Trim());
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("error: " + e.Message);
+                    }
+                }
+            }
+        }
+
+        private static void Run(int frames)
+        {
+            Engine.Run(() => false, frames);
+        }
+
+        public static void Execute(AppScene scene, string line)
+        {
+            var words = line.Split(new[] { ' ' }, 3);
+            var popup = UnityEngine.Object.FindObjectsOfType<Evtelio.UI.PopupDialog>().FirstOrDefault(p => p.gameObject.activeInHierarchy);
+            var screen = scene.Shown;
+            switch (words[0])
+            {
+                case "screens":
+                    Console.WriteLine("screen " + MenuSwitcher.Instance.CurrentScreen + (popup != null ? ", popup open" : string.Empty));
+                    return;
+                case "show":
+                    MenuSwitcher.Instance.SwitchMenu((MenuSwitcher.Screen)Enum.Parse(typeof(MenuSwitcher.Screen), words[1]));
+                    break;
+                case "buttons":
+                    foreach (var button in scene.Buttons(popup != null ? popup.gameObject : screen))
+                        Console.WriteLine(button.name + ": " + string.Join(" ", button.GetComponentsInChildren<Text>().Select(t => t.text)));
+                    return;
+                case "click":
+                    AppScene.Click(scene.Buttons(screen).First(b => b.name == words[1]));
+                    break;
+                case "item":
+                    var items = screen.GetComponentsInChildren<lanroLia_VideoObjectClick>().ToList();
+                    items[int.Parse(words[1])].OnPointerClick(new PointerEventData());
+                    break;
+                case "type":
+                    var field = screen.GetComponentsInChildren<InputField>().First(f => f.name == words[1]);
+                    field.text = words.Length > 2 ? words[2] : string.Empty;
+                    field.onEndEdit.Invoke(field.text);
+                    break;
+                case "popup":
+                    AppScene.Click(scene.Buttons(popup.gameObject).ElementAt(int.Parse(words[1])));
+                    break;
+                case "back":
+                    MenuSwitcher.Instance.OnBackOrEscape();
+                    break;
+                case "frames":
+                    Run(int.Parse(words[1]));
+                    return;
+                case "state":
+                    foreach (var text in (popup != null ? popup.gameObject : screen).GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                        Console.WriteLine(text.name + ": " + text.text);
+                    foreach (var item in screen.GetComponentsInChildren<lanroLia_VideoObjectClick>())
+                        Console.WriteLine("item: " + Newtonsoft.Json.JsonConvert.SerializeObject(item.videoInfo));
+                    Console.WriteLine("vouchers: " + VoucherSetup.Instance.AvailableVouchers.Count + ", language: " + LocalizationSupport.CurrentLanguage);
+                    return;
+                default:
+                    Console.WriteLine(Help);
+                    return;
+            }
+            Run(100);
+        }
+    }
+}
