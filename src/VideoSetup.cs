@@ -54,9 +54,24 @@ public class VideoSetup : MonoBehaviour
 
     public void setCurrendGroupType(int groupType) { currentGroupType = groupType; }
 
-    public void SelectVideo(ProductVO product, bool trailer) { CurrentProduct = product; isTrailer = trailer; }
+    /// <summary>
+    /// Selects the video and hands it to the detail view through the preview switcher.
+    /// </summary>
+    public void SelectVideo(ProductVO product, bool trailer)
+    {
+        CurrentProduct = product;
+        isTrailer = trailer;
+        if (PreviewImageSwitcher.Instance != null) PreviewImageSwitcher.Instance.SwitchToVideo(product);
+    }
 
-    public void SelectTicket(TicketVO ticket) { CurrentTicket = ticket; }
+    /// <summary>
+    /// Selects the ticket and hands it to the ticket detail view, which may still be hidden.
+    /// </summary>
+    public void SelectTicket(TicketVO ticket)
+    {
+        CurrentTicket = ticket;
+        foreach (var preview in Resources.FindObjectsOfTypeAll<Evtelio.UI.TicketContentPreview>()) preview.Data = ticket;
+    }
 
     public int IndexOfVideo(ProductVO product) { return CurrentProducts.FindIndex(x => x.Id == product.Id); }
 

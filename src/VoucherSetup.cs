@@ -134,9 +134,13 @@ public class VoucherSetup : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Selects the voucher and hands it to the voucher detail view, which may still be hidden.
+    /// </summary>
     public void SelectVoucher(VoucherVO voucher)
     {
         CurrentVoucher = voucher;
+        foreach (var view in Resources.FindObjectsOfTypeAll<Evtelio.UI.VouchesContentController>()) view.Data = voucher;
     }
 
     public void SelectTicket(TicketVO ticket)

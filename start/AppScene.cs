@@ -42,6 +42,7 @@ namespace Evtelio.Start
             eventSystem.AddComponent<GvrPointerInputModule>();
 
             var menu = Add<MenuSwitcher>("Menu");
+            menu.gameObject.AddComponent<PreviewImageSwitcher>();
             Screens = Enum.GetValues(typeof(MenuSwitcher.Screen)).Cast<MenuSwitcher.Screen>().Where(s => s >= 0).OrderBy(s => (int)s)
                 .Select(s => Child(menu.transform, s.ToString())).ToArray();
             Set(menu, "Screens", Screens);
@@ -97,11 +98,15 @@ namespace Evtelio.Start
         public GameObject[] Screens { get; private set; }
 
         /// <summary>
-        /// The shown screen's GameObject.
+        /// The shown screen's GameObject; while a video plays, the movie player's.
         /// </summary>
         public GameObject Shown
         {
-            get { return Screens[(int)MenuSwitcher.Instance.CurrentScreen]; }
+            get
+            {
+                var current = MenuSwitcher.Instance.CurrentScreen;
+                return current == MenuSwitcher.Screen.VideoPlayer ? VideoSetup.Instance.CurrentMediaPlayer.gameObject : Screens[(int)current];
+            }
         }
 
         /// <summary>
@@ -210,11 +215,21 @@ namespace Evtelio.Start
                 if (component is ViewController || component is BaseViewObject || component is MainMenueController)
                 {
                     foreach (var method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
-                        .Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Clicked") && m.GetParameters().Length == 0))
+                        .Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Clicked") && m.GetParameters().Length <= 1))
                     {
-                        var button = (Button)Create(typeof(Button), component.transform, method.Name.Substring(2, method.Name.Length - 9));
+                        // The button a serialized field names is the one wired to the handler;
+                        // a handler with an index gets one button per index.
+                        var name = method.Name.Substring(2, method.Name.Length - 9);
                         var handler = method;
-                        button.onClick.AddListener(() => handler.Invoke(component, null));
+                        var indexed = handler.GetParameters().Length == 1;
+                        for (int i = 0; i < (indexed ? 5 : 1); i++)
+                        {
+                            var field = indexed ? null : Field(type, name) ?? Field(type, name + "Button");
+                            var button = field != null && field.GetValue(component) is Button ? (Button)field.GetValue(component)
+                                : (Button)Create(typeof(Button), component.transform, indexed ? name + i : name);
+                            var args = indexed ? new object[] { i } : null;
+                            button.onClick.AddListener(() => handler.Invoke(component, args));
+                        }
                     }
                 }
             }

@@ -96,6 +96,8 @@ namespace Evtelio.Start
                         Console.WriteLine(text.name + ": " + text.text);
                     foreach (var item in screen.GetComponentsInChildren<lanroLia_VideoObjectClick>())
                         Console.WriteLine("item: " + Newtonsoft.Json.JsonConvert.SerializeObject(item.videoInfo));
+                    var player = VideoSetup.Instance.CurrentMediaPlayer;
+                    Console.WriteLine("player: " + (player.IsPlaying ? "playing " : "stopped ") + player.Url + " at " + player.PlayedTime + " s");
                     Console.WriteLine("vouchers: " + VoucherSetup.Instance.AvailableVouchers.Count + ", language: " + LocalizationSupport.CurrentLanguage);
                     return;
                 default:

@@ -3,6 +3,7 @@
 // Material, Renderer, Camera, Canvas, colliders.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -36,6 +37,8 @@ namespace UnityEngine
             }
             return null;
         }
+        /// <summary>Every component of the type, active or not.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() { return Engine.All().SelectMany(g => g.GetComponents<T>()).ToArray(); }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }
 

@@ -116,9 +116,14 @@ namespace UnityEngine
         public T GetComponent<T>() { return Components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return Components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return Components.OfType<T>().ToArray(); }
-        // The object's own component counts even while it is inactive (the menu finds a hidden
-        // screen's animator this way before showing it); children must be active.
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return Components.OfType<T>().Concat(GetComponentsInChildren<T>(includeInactive)).FirstOrDefault(); }
+        // Activity counts below this object only, so a hidden screen or dialog still finds its own
+        // parts (the menu finds a hidden screen's animator, a dialog its new button's label).
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            return transform.Descendants().Where(t => includeInactive || t == transform || ActiveBelow(t))
+                .SelectMany(t => t.gameObject.Components.OfType<T>()).FirstOrDefault();
+        }
+        private bool ActiveBelow(Transform t) { return t == transform || (t.gameObject.activeSelf && ActiveBelow(t.parent)); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return transform.Descendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
