@@ -678,7 +678,7 @@ public class MenuSwitcher : MonoBehaviour
         }
         else if (QRCodeFullscreenDialog.IsOpen)
         {
-            CardboardQuestionDialog.OnVRBackButtonInteractionDetected();
+            QRCodeFullscreenDialog.OnVRBackButtonInteractionDetected();
         }
         else
         {

@@ -86,6 +86,8 @@ namespace Evtelio.Start
             var menuSetup = Field(typeof(lanroLia_CameraManager), "menueSetup").GetValue(shared[typeof(lanroLia_CameraManager)]) as GameObject;
             menuSetup.AddComponent<Canvas>();
             menuSetup.AddComponent<InitUI_2DMenu>();
+            // A phone held in the hand: the menu starts on the flat screen.
+            Set(shared[typeof(lanroLia_CameraManager)], "currentDeviceUSED", lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera);
             root.SetActive(true);
             Game = game;
         }
@@ -117,9 +119,12 @@ namespace Evtelio.Start
             return screen.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeInHierarchy);
         }
 
+        /// <summary>
+        /// A tap: a button that is not interactable does nothing.
+        /// </summary>
         public static void Click(Button button)
         {
-            button.onClick.Invoke();
+            if (button.IsInteractable()) button.onClick.Invoke();
         }
 
         private GameObject Child(Transform parent, string name)
@@ -186,7 +191,7 @@ namespace Evtelio.Start
         {
             for (; type != null; type = type.BaseType)
             {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly | BindingFlags.IgnoreCase);
                 if (field != null) return field;
             }
             return null;
@@ -224,11 +229,21 @@ namespace Evtelio.Start
                         var indexed = handler.GetParameters().Length == 1;
                         for (int i = 0; i < (indexed ? 5 : 1); i++)
                         {
-                            var field = indexed ? null : Field(type, name) ?? Field(type, name + "Button");
+                            var field = indexed ? null : Field(type, name) ?? Field(type, name + "Button") ?? (name == "Vouches" ? Field(type, "vouchersButton") : null);
                             var button = field != null && field.GetValue(component) is Button ? (Button)field.GetValue(component)
                                 : (Button)Create(typeof(Button), component.transform, indexed ? name + i : name);
                             var args = indexed ? new object[] { i } : null;
                             button.onClick.AddListener(() => handler.Invoke(component, args));
+                        }
+                    }
+                    // A text handler listens to the component's input fields.
+                    foreach (var method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
+                        .Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("TextChanged") && m.GetParameters().Length == 0))
+                    {
+                        var handler = method;
+                        foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(f => f.FieldType == typeof(InputField)))
+                        {
+                            ((InputField)field.GetValue(component)).onValueChanged.AddListener(text => handler.Invoke(component, null));
                         }
                     }
                 }

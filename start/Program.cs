@@ -53,29 +53,38 @@ namespace Evtelio.Start
             Engine.Run(() => false, frames);
         }
 
+        /// <summary>
+        /// The list items of the page a screen's pager shows.
+        /// </summary>
+        private static lanroLia_VideoObjectClick[] Items(GameObject screen)
+        {
+            var pager = screen.GetComponent<VideoPager>();
+            return pager == null || pager.ActiveGroupLayout == null ? new lanroLia_VideoObjectClick[0] : pager.ActiveGroupLayout.GetComponentsInChildren<lanroLia_VideoObjectClick>();
+        }
+
         public static void Execute(AppScene scene, string line)
         {
             var words = line.Split(new[] { ' ' }, 3);
-            var popup = UnityEngine.Object.FindObjectsOfType<Evtelio.UI.PopupDialog>().FirstOrDefault(p => p.gameObject.activeInHierarchy);
+            var popup = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+                .FirstOrDefault(b => (b is Evtelio.UI.PopupDialog || b is Evtelio.UI.QRCodeFullsize || b is CardboardQuestion) && b.gameObject.activeInHierarchy);
             var screen = scene.Shown;
             switch (words[0])
             {
                 case "screens":
-                    Console.WriteLine("screen " + MenuSwitcher.Instance.CurrentScreen + (popup != null ? ", popup open" : string.Empty));
+                    Console.WriteLine("screen " + MenuSwitcher.Instance.CurrentScreen + (popup != null ? ", dialog " + popup.GetType().Name + " open" : string.Empty));
                     return;
                 case "show":
                     MenuSwitcher.Instance.SwitchMenu((MenuSwitcher.Screen)Enum.Parse(typeof(MenuSwitcher.Screen), words[1]));
                     break;
                 case "buttons":
                     foreach (var button in scene.Buttons(popup != null ? popup.gameObject : screen))
-                        Console.WriteLine(button.name + ": " + string.Join(" ", button.GetComponentsInChildren<Text>().Select(t => t.text)));
+                        Console.WriteLine(button.name + ": " + string.Join(" ", button.GetComponentsInChildren<Text>().Select(t => t.text)) + (button.interactable ? string.Empty : " (disabled)"));
                     return;
                 case "click":
                     AppScene.Click(scene.Buttons(screen).First(b => b.name == words[1]));
                     break;
                 case "item":
-                    var items = screen.GetComponentsInChildren<lanroLia_VideoObjectClick>().ToList();
-                    items[int.Parse(words[1])].OnPointerClick(new PointerEventData());
+                    Items(screen)[int.Parse(words[1])].OnPointerClick(new PointerEventData());
                     break;
                 case "type":
                     var field = screen.GetComponentsInChildren<InputField>().First(f => f.name == words[1]);
@@ -94,11 +103,14 @@ namespace Evtelio.Start
                 case "state":
                     foreach (var text in (popup != null ? popup.gameObject : screen).GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
                         Console.WriteLine(text.name + ": " + text.text);
-                    foreach (var item in screen.GetComponentsInChildren<lanroLia_VideoObjectClick>())
+                    foreach (var item in Items(screen))
                         Console.WriteLine("item: " + Newtonsoft.Json.JsonConvert.SerializeObject(item.videoInfo));
+                    var product = VideoSetup.Instance.CurrentProduct;
+                    if (product != null) Console.WriteLine("selected: " + product.Title + (DownloadTools.Instance.IsDownloaded(product) ? ", downloaded" : ", not downloaded"));
                     var player = VideoSetup.Instance.CurrentMediaPlayer;
                     Console.WriteLine("player: " + (player.IsPlaying ? "playing " : "stopped ") + player.Url + " at " + player.PlayedTime + " s");
                     Console.WriteLine("vouchers: " + VoucherSetup.Instance.AvailableVouchers.Count + ", language: " + LocalizationSupport.CurrentLanguage);
+                    Console.WriteLine("PlayerPrefs: " + string.Join(", ", PlayerPrefs.All.Select(pair => pair.Key + "=" + pair.Value)));
                     return;
                 default:
                     Console.WriteLine(Help);
