@@ -1,6 +1,10 @@
+using System.Collections.Generic;
+using System.Linq;
+using Evtelio;
 using Evtelio.Purchase;
 using Evtelio.Services;
 using UnityEngine;
+using UnityEngine.Purchasing;
 
 /// <summary>
 /// The game root the scene holds: it reaches the service proxy, the purchaser and the analytics,
@@ -52,5 +56,19 @@ public class EvtelioGame : MonoBehaviour
         Instance = this;
         // The stored data is read and refreshed from the backend once the proxy's client exists.
         serviceProxy.OnInitialized += (sender, args) => serviceProxy.PrepareData();
+        serviceProxy.OnDataReady += (sender, args) => RegisterStoreProducts();
+    }
+
+    /// <summary>
+    /// Once the catalogue is loaded, the store is set up with its videos and tickets.
+    /// </summary>
+    private void RegisterStoreProducts()
+    {
+        if (purchaser.IsInitialized()) return;
+        var videos = serviceProxy.AllAvailableProducts.Where(p => p.StoreBundleIDs != null)
+            .Select(p => new ProductDefinition(DataVOUtils.GetStoreIdentifierFromProduct(p), ProductType.NonConsumable));
+        var tickets = serviceProxy.AvailableTickets.Select(t => new ProductDefinition(DataVOUtils.GetStoreIdentifierFromTicket(t), ProductType.Consumable));
+        purchaser.StartProducts = new HashSet<ProductDefinition>(videos.Concat(tickets).Where(d => !string.IsNullOrEmpty(d.id)));
+        purchaser.InitializePurchasing();
     }
 }

@@ -86,6 +86,11 @@ namespace Evtelio.Start
             var menuSetup = Field(typeof(lanroLia_CameraManager), "menueSetup").GetValue(shared[typeof(lanroLia_CameraManager)]) as GameObject;
             menuSetup.AddComponent<Canvas>();
             menuSetup.AddComponent<InitUI_2DMenu>();
+            var question = (CardboardQuestion)shared[typeof(CardboardQuestion)];
+            foreach (var answer in new[] { true, false })
+            {
+                ((Button)Create(typeof(Button), question.transform, answer ? "Yes" : "No")).onClick.AddListener(() => question.OnAnswer(answer));
+            }
             // A phone held in the hand: the menu starts on the flat screen.
             Set(shared[typeof(lanroLia_CameraManager)], "currentDeviceUSED", lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera);
             root.SetActive(true);

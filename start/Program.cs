@@ -62,11 +62,19 @@ namespace Evtelio.Start
             return pager == null || pager.ActiveGroupLayout == null ? new lanroLia_VideoObjectClick[0] : pager.ActiveGroupLayout.GetComponentsInChildren<lanroLia_VideoObjectClick>();
         }
 
+        /// <summary>
+        /// The dialog that is open over the screen, if any.
+        /// </summary>
+        public static MonoBehaviour OpenDialog()
+        {
+            return UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => (b is Evtelio.UI.PopupDialog && ((Evtelio.UI.PopupDialog)b).IsOpen)
+                || (b is Evtelio.UI.QRCodeFullsize && ((Evtelio.UI.QRCodeFullsize)b).IsOpen) || (b is CardboardQuestion && ((CardboardQuestion)b).IsOpen));
+        }
+
         public static void Execute(AppScene scene, string line)
         {
             var words = line.Split(new[] { ' ' }, 3);
-            var popup = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-                .FirstOrDefault(b => (b is Evtelio.UI.PopupDialog || b is Evtelio.UI.QRCodeFullsize || b is CardboardQuestion) && b.gameObject.activeInHierarchy);
+            var popup = OpenDialog();
             var screen = scene.Shown;
             switch (words[0])
             {

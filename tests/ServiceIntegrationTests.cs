@@ -48,7 +48,7 @@ namespace Evtelio.Tests
         [Fact]
         public void ClaimCoupon()
         {
-            TestScene.RunIntegrationTest<ClaimCouponForUser>(test => TestScene.SetField(test, "couponCode", "WELCOME-RIDE"));
+            TestScene.RunIntegrationTest<ClaimCouponForUser>(test => TestScene.SetField(test, "couponCode", "SUMMER-NIGHT"));
         }
     }
 }

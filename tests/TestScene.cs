@@ -15,6 +15,9 @@ namespace Evtelio.Tests
         /// </summary>
         public static void Clear()
         {
+            // The app's threads (a download's completion) report on the thread pool, as in the
+            // start, not through the test runner's context.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
             Engine.Reset();
             IntegrationTest.Reset();
         }
@@ -57,7 +60,8 @@ namespace Evtelio.Tests
         /// </summary>
         public static void RunUntil(Func<bool> condition, float seconds = 30f)
         {
-            Assert.True(Engine.Run(condition, (int)(seconds / Time.deltaTime)), "condition not reached within " + seconds + " s");
+            // Each frame also gives a thread (a download) a moment, as a device's frame would.
+            Assert.True(Engine.Run(() => { System.Threading.Thread.Sleep(10); return condition(); }, (int)(seconds / Time.deltaTime)), "condition not reached within " + seconds + " s");
         }
 
         /// <summary>

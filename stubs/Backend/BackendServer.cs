@@ -69,16 +69,18 @@ namespace Evtelio.Backend
 
         private void OnContext(IAsyncResult result)
         {
-            HttpListenerContext context;
+            HttpListenerContext context = null;
             try
             {
                 context = listener.EndGetContext(result);
-                listener.BeginGetContext(OnContext, null);
             }
             catch (Exception)
             {
-                return; // closed
+                // a request the client gave up on
             }
+            if (!listener.IsListening) return;
+            listener.BeginGetContext(OnContext, null);
+            if (context == null) return;
 
             try
             {

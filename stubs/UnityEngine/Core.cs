@@ -29,7 +29,7 @@ namespace UnityEngine
         {
             if (obj == null) return;
             var go = obj as GameObject;
-            if (go != null) { go.DestroyNow(); return; }
+            if (go != null) { Engine.DestroyAtFrameEnd(go); return; }
             var c = obj as Component;
             if (c != null) { c.gameObject.RemoveComponent(c); return; }
             obj.destroyed = true;
@@ -297,6 +297,9 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> All() { return objects.ToList(); }
         internal static void Register(GameObject go) { objects.Add(go); }
+        // Like Unity, Destroy of a GameObject takes effect at the end of the frame.
+        private static readonly List<GameObject> doomed = new List<GameObject>();
+        internal static void DestroyAtFrameEnd(GameObject go) { if (!doomed.Contains(go)) doomed.Add(go); }
         internal static void Unregister(GameObject go) { objects.Remove(go); }
 
         internal static IEnumerable<MonoBehaviour> ActiveBehaviours(GameObject root)
@@ -373,6 +376,8 @@ namespace UnityEngine
                 foreach (var c in b.Routines.ToList()) if (Alive(b)) c.Step();
             }
             foreach (var b in live.Where(Alive)) Call(b, "LateUpdate");
+            foreach (var go in doomed.ToList()) go.DestroyNow();
+            doomed.Clear();
         }
 
         private static bool Alive(MonoBehaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
@@ -384,7 +389,8 @@ namespace UnityEngine
             {
                 if (until()) return true;
                 Step();
-                if (WWW.Pending > 0) System.Threading.Thread.Sleep(1);
+                // While a request is out, a frame takes real time, as it would on a device.
+                if (WWW.Pending > 0) System.Threading.Thread.Sleep(10);
             }
             return until();
         }
@@ -394,6 +400,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToList()) if (go.transform.parent == null) go.DestroyNow();
             objects.Clear();
+            doomed.Clear();
         }
 
         internal static Object Clone(Object original, Transform parent)
