@@ -19,9 +19,12 @@ public class UiSFX : MonoBehaviour
     [SerializeField]
     private AudioClip buyClip;
 
+    private const string MuteKey = "mute";
+
     void Awake()
     {
         Instance = this;
+        AudioListener.volume = PlayerPrefs.GetInt(MuteKey, 0) == 1 ? 0f : 1f;
     }
 
     public void Click()
@@ -47,5 +50,6 @@ public class UiSFX : MonoBehaviour
     public void MuteToggle()
     {
         AudioListener.volume = AudioListener.volume > 0f ? 0f : 1f;
+        PlayerPrefs.SetInt(MuteKey, AudioListener.volume > 0f ? 0 : 1);
     }
 }

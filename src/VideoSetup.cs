@@ -24,7 +24,14 @@ public class VideoSetup : MonoBehaviour
 
     public event EventHandler<VideoErrorEventArgs> OnVideoErrorHandler;
 
-    public bool PersistentCardboardMode { get; set; }
+    /// <summary>
+    /// Kept in PlayerPrefs, so the next start stays in cardboard mode.
+    /// </summary>
+    public bool PersistentCardboardMode
+    {
+        get { return PlayerPrefs.GetInt("persistentCardboardMode", 0) == 1; }
+        set { PlayerPrefs.SetInt("persistentCardboardMode", value ? 1 : 0); }
+    }
 
     public lanroLia_MoviePlayer CurrentMediaPlayer { get { return mediaPlayer; } }
 

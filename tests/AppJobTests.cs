@@ -240,13 +240,14 @@ namespace Evtelio.Tests
         {
             Do("click English", "click settingsButton", "click Mute");
             Assert.Equal(0f, AudioListener.volume);
+            Assert.Equal(1, PlayerPrefs.GetInt("mute"));
             Do("click Mute", "click Impressum");
             Assert.Equal(MenuSwitcher.Screen.Impressum, Screen);
 
             Do("back", "back", "click cardboardQuestion", "popup 0");
 
             Assert.Equal(lanroLia_CameraManager.SupportedCameraTypes.Cardboard, lanroLia_CameraManager.CurrentDeviceUSED);
-            Assert.True(VideoSetup.Instance.PersistentCardboardMode);
+            Assert.Equal(1, PlayerPrefs.GetInt("persistentCardboardMode"));
         }
     }
 }

@@ -13,17 +13,21 @@ namespace Evtelio.Tests
     {
         public BackendFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            Server = new BackendServer(port);
+            Server = new BackendServer(FreePort());
             Server.Start();
             Environment.SetEnvironmentVariable("EVTELIO_BACKEND_URL", Server.BaseUrl);
         }
 
         public BackendServer Server { get; private set; }
+
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
 
         public void Dispose()
         {

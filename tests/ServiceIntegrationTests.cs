@@ -46,6 +46,17 @@ namespace Evtelio.Tests
         [Fact] public void UpdateStatus() { TestScene.RunIntegrationTest<UpdateStatusGetServiceIntegrationTest>(); }
 
         [Fact]
+        public void JsonFileDeserialization()
+        {
+            // The mockup products file, named by type as the editor would name it.
+            TestScene.RunIntegrationTest<global::Tests.Integration.JSON.JSONFileDeserialzationTest>(test =>
+            {
+                test.TextFile = Resources.Load<TextAsset>("MockupData/Products.json");
+                test.DeserialzationTargetTypeName = "ProductsVO, Evtelio";
+            });
+        }
+
+        [Fact]
         public void ClaimCoupon()
         {
             TestScene.RunIntegrationTest<ClaimCouponForUser>(test => TestScene.SetField(test, "couponCode", "SUMMER-NIGHT"));

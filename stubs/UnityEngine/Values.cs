@@ -194,7 +194,7 @@ namespace UnityEngine
                 if (persistent == null) persistentDataPath = Path.Combine(Path.GetTempPath(), "evtelio-app");
                 return persistent;
             }
-            set { persistent = value; Directory.CreateDirectory(value); PlayerPrefs.Load(); }
+            set { persistent = value; Directory.CreateDirectory(value); }
         }
         public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
@@ -215,14 +215,23 @@ namespace UnityEngine
     /// <summary>Key/value store kept as JSON in persistentDataPath/PlayerPrefs.json.</summary>
     public static class PlayerPrefs
     {
-        private static Dictionary<string, object> values = new Dictionary<string, object>();
+        private static Dictionary<string, object> loaded;
+        private static string loadedFrom;
         private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
-        internal static void Load()
+        // Read again whenever the host points persistentDataPath at another folder.
+        private static Dictionary<string, object> values
         {
-            values = File.Exists(FilePath)
-                ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath))
-                : new Dictionary<string, object>();
+            get
+            {
+                var path = FilePath;
+                if (loadedFrom != path)
+                {
+                    loaded = File.Exists(path) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(path)) : new Dictionary<string, object>();
+                    loadedFrom = path;
+                }
+                return loaded;
+            }
         }
         public static IDictionary<string, object> All { get { return values; } }
         public static bool HasKey(string key) { return values.ContainsKey(key); }

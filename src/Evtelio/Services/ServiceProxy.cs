@@ -327,6 +327,8 @@ namespace Evtelio.Services {
                 imgRequestQueue.Enqueue(product.Images.Overview);
                 imgRequestQueue.Enqueue(product.Images.Selection);
             }
+
+            processQueue();
         }
 
         /// <summary>
