@@ -6,7 +6,7 @@ namespace Evtelio.QRCode
 {
     /// <summary>
     /// Renders a voucher's ticket with its QR code into renderTexture and raises renderReady when
-    /// the texture is done.
+    /// the texture is done. There is no renderer here: the texture only takes the QR code's size.
     /// </summary>
     public class RenderQRController : MonoBehaviour
     {
