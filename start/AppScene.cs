@@ -77,6 +77,17 @@ namespace Evtelio.Start
             Add<LoadingRoomControler>("LoadingRoom");
             Add<DataReloadingController>("DataReloader").gameObject.AddComponent<Canvas>();
             Add<OnVRFokusChanged>("VrFocus");
+            // The menu's smaller parts, each on its own object as the scene places them.
+            var parts = Child(root.transform, "Parts");
+            foreach (var type in new[] { typeof(AnimatedUiObject), typeof(AnimatedUiObjectLimiterPlugin), typeof(MoveBasedOnTextLength), typeof(SpriteAnimation),
+                typeof(StaticLocalisationController), typeof(ExperienceWarningLocalization), typeof(UiButtonTimeOut), typeof(lanroLia_FadeControl),
+                typeof(lanroLia_CustomButtonFadeOutPanelOnLeave), typeof(CardboardTouchOverride), typeof(lanroLia_CameraForwardCardboard) })
+            {
+                Child(parts.transform, type.Name).AddComponent(type);
+            }
+            var localisation = parts.GetComponentInChildren<Evtelio.StaticLocalisationController>(true);
+            Set(localisation, "keys", new[] { "close_Btn" });
+            Set(localisation, "textComponents", new[] { Child(localisation.transform, "Text").AddComponent<Text>() });
 
             foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true).ToList())
             {
@@ -265,6 +276,7 @@ namespace Evtelio.Start
             if (type == typeof(string)) return string.Empty;
             if (type == typeof(GameObject)) return Child(parent, name);
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            if (type == typeof(Sprite[])) return new[] { Create(typeof(Sprite), parent, name) as Sprite };
             if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             if (type.IsArray)

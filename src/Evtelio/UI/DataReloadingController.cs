@@ -1,5 +1,4 @@
 using System;
-using Services.Push;
 using UnityEngine;
 using Evtelio.Utils;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Services.Push;
 using UnityEngine;
 using Evtelio.Utils;
 
