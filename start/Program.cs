@@ -19,11 +19,12 @@ namespace Evtelio.Start
 
         public static void Main(string[] args)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, args.Length > 0 ? int.Parse(args[0]) : 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            // Each start is a fresh install: its own data folder, so stored data names this backend.
+            // The data folder belongs to the port, as the stored data names that backend: a start on
+            // a new port is a fresh install, one on the same port finds the data of the last.
             Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "evtelio-start-" + port);
             using (var backend = new BackendServer(port))
             {
