@@ -1,10 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Evtelio.QRCode;
-using Evtelio.Services;
 using Evtelio.UI;
 using Evtelio.Views;
 using UnityEngine;
@@ -31,7 +29,7 @@ namespace Evtelio.Start
             root.SetActive(false);
             prefabs.SetActive(false);
 
-            var game = Add<EvtelioGame>("EvtelioGame");
+            Add<EvtelioGame>("EvtelioGame");
             foreach (var type in new[] { typeof(VideoSetup), typeof(UiSFX), typeof(DownloadTools), typeof(VoucherSetup), typeof(ImageCache) })
             {
                 Add(type, type.Name);
@@ -105,10 +103,7 @@ namespace Evtelio.Start
             // A phone held in the hand: the menu starts on the flat screen.
             Set(shared[typeof(lanroLia_CameraManager)], "currentDeviceUSED", lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera);
             root.SetActive(true);
-            Game = game;
         }
-
-        public EvtelioGame Game { get; private set; }
 
         /// <summary>
         /// One GameObject per MenuSwitcher.Screen, in the order of its values.
@@ -190,12 +185,17 @@ namespace Evtelio.Start
             {
                 Fill(go.AddComponent(type));
             }
-            if (go.GetComponent<Button>() != null)
-            {
-                Fill(go.AddComponent<Image>());
-                Child(go.transform, "Label").AddComponent<Text>();
-            }
+            if (go.GetComponent<Button>() != null) AddButtonParts(go, string.Empty);
             return go;
+        }
+
+        /// <summary>
+        /// A button's image and the label text below it.
+        /// </summary>
+        private void AddButtonParts(GameObject button, string label)
+        {
+            button.AddComponent<Image>();
+            Child(button.transform, "Label").AddComponent<Text>().text = label;
         }
 
         private static void Set(object target, string name, object value)
@@ -203,7 +203,10 @@ namespace Evtelio.Start
             Field(target.GetType(), name).SetValue(target, value);
         }
 
-        private static FieldInfo Field(Type type, string name)
+        /// <summary>
+        /// The instance field of that name on the type or a base type, any visibility and case.
+        /// </summary>
+        public static FieldInfo Field(Type type, string name)
         {
             for (; type != null; type = type.BaseType)
             {
@@ -295,11 +298,7 @@ namespace Evtelio.Start
             if (shared.TryGetValue(type, out component)) return component;
             component = Child(parent, name).AddComponent(type);
             if (component is DataReloading) Fill(component.gameObject.AddComponent<UiGroupAnimator>());
-            if (type == typeof(Button))
-            {
-                component.gameObject.AddComponent<Image>();
-                Child(component.transform, "Label").AddComponent<Text>().text = name;
-            }
+            if (type == typeof(Button)) AddButtonParts(component.gameObject, name);
             if (!IsEngineType(type))
             {
                 if (!(component is UiGroupAnimator)) shared[type] = component;

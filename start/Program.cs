@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Evtelio.Backend;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -19,10 +17,7 @@ namespace Evtelio.Start
 
         public static void Main(string[] args)
         {
-            var probe = new TcpListener(IPAddress.Loopback, args.Length > 0 ? int.Parse(args[0]) : 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = args.Length > 0 ? int.Parse(args[0]) : BackendServer.FreePort();
             // The data folder belongs to the port, as the stored data names that backend: a start on
             // a new port is a fresh install, one on the same port finds the data of the last.
             Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "evtelio-start-" + port);

@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using Evtelio.Backend;
 using Xunit;
 
@@ -13,21 +11,13 @@ namespace Evtelio.Tests
     {
         public BackendFixture()
         {
-            Server = new BackendServer(FreePort());
+            Server = new BackendServer(BackendServer.FreePort());
             Server.Start();
             Environment.SetEnvironmentVariable("EVTELIO_BACKEND_URL", Server.BaseUrl);
         }
 
         public BackendServer Server { get; private set; }
 
-        public static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
 
         public void Dispose()
         {

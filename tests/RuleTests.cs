@@ -99,7 +99,7 @@ namespace Evtelio.Tests
                 File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
             }
             var backendUrl = Environment.GetEnvironmentVariable("EVTELIO_BACKEND_URL");
-            using (var server = new BackendServer(BackendFixture.FreePort(), data))
+            using (var server = new BackendServer(BackendServer.FreePort(), data))
             {
                 server.Start();
                 Environment.SetEnvironmentVariable("EVTELIO_BACKEND_URL", server.BaseUrl);

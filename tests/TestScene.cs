@@ -32,26 +32,19 @@ namespace Evtelio.Tests
         /// </summary>
         public static void SetField(object target, string name, object value)
         {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + name);
+            Field(target, name).SetValue(target, value);
         }
 
         public static T GetField<T>(object target, string name)
         {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null) return (T)field.GetValue(target);
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + name);
+            return (T)Field(target, name).GetValue(target);
+        }
+
+        private static FieldInfo Field(object target, string name)
+        {
+            var field = Evtelio.Start.AppScene.Field(target.GetType(), name);
+            if (field == null) throw new ArgumentException(target.GetType().Name + " has no field " + name);
+            return field;
         }
 
         /// <summary>

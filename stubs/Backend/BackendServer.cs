@@ -41,6 +41,18 @@ namespace Evtelio.Backend
 
         public string BaseUrl { get; private set; }
 
+        /// <summary>
+        /// A loopback port nothing listens on now.
+        /// </summary>
+        public static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
         public static void Main(string[] args)
         {
             using (var server = new BackendServer(args.Length > 0 ? int.Parse(args[0]) : 8080))
