@@ -1,6 +1,7 @@
 // Stand-in for Unity's assets and rendering components (no rendering): Resources (text assets
-// read from the Resources folder beside the program), Texture2D and Sprite holding size and bytes,
-// Material, Renderer, Camera, Canvas, colliders.
+// read from the Resources folder beside the program), Texture2D and Sprite holding size, pixels
+// and bytes, a render texture that a texture is copied into, Material, Renderer, Camera, Canvas,
+// colliders.
 using System;
 using System.IO;
 using System.Linq;
@@ -48,6 +49,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
+        // The pixels, rows counted from the bottom.
+        internal Color32[] pixels;
         public int width { get; protected set; }
         public int height { get; protected set; }
         public FilterMode filterMode { get; set; }
@@ -57,7 +60,6 @@ namespace UnityEngine
     /// <summary>A texture that holds its pixels and the encoded bytes it was loaded from.</summary>
     public class Texture2D : Texture
     {
-        private Color32[] pixels;
         public byte[] EncodedBytes { get; private set; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
@@ -108,9 +110,30 @@ namespace UnityEngine
         public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
         public Color GetPixel(int x, int y) { var p = pixels[y * width + x]; return new Color(p.r / 255f, p.g / 255f, p.b / 255f, p.a / 255f); }
         public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = new Color32((byte)(c.r * 255), (byte)(c.g * 255), (byte)(c.b * 255), (byte)(c.a * 255)); }
-        public void ReadPixels(Rect source, int destX, int destY) { }
+        /// <summary>Copies a block of the active render texture's pixels.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var from = RenderTexture.active;
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                    pixels[(destY + y) * width + destX + x] = from.pixels[((int)source.y + y) * from.width + (int)source.x + x];
+        }
         public void Apply() { }
-        public byte[] EncodeToPNG() { return EncodedBytes ?? new byte[0]; }
+        /// <summary>The bytes it was loaded from, else its pixels encoded by SkiaSharp.</summary>
+        public byte[] EncodeToPNG()
+        {
+            if (EncodedBytes != null) return EncodedBytes;
+            using (var bitmap = new SkiaSharp.SKBitmap(width, height))
+            {
+                for (int y = 0; y < height; y++)
+                    for (int x = 0; x < width; x++)
+                    {
+                        var p = pixels[y * width + x];
+                        bitmap.SetPixel(x, height - 1 - y, new SkiaSharp.SKColor(p.r, p.g, p.b, p.a));
+                    }
+                return bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100).ToArray();
+            }
+        }
     }
 
     public class Sprite : Object
@@ -125,8 +148,14 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
         public static RenderTexture active { get; set; }
+    }
+
+    public static class Graphics
+    {
+        /// <summary>Copies the texture's pixels into the render texture (of the same size).</summary>
+        public static void Blit(Texture source, RenderTexture dest) { Array.Copy(source.pixels, dest.pixels, dest.pixels.Length); }
     }
 
     public class Material : Object

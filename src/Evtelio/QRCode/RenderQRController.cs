@@ -6,7 +6,7 @@ namespace Evtelio.QRCode
 {
     /// <summary>
     /// Renders a voucher's ticket with its QR code into renderTexture and raises renderReady when
-    /// the texture is done. There is no renderer here: the texture only takes the QR code's size.
+    /// the texture is done. There is no renderer here: the texture holds the QR code's pixels.
     /// </summary>
     public class RenderQRController : MonoBehaviour
     {
@@ -17,6 +17,7 @@ namespace Evtelio.QRCode
         public void renderVoucher(VoucherVO voucher, Texture2D qrCode)
         {
             renderTexture = new RenderTexture(qrCode.width, qrCode.height, 24);
+            Graphics.Blit(qrCode, renderTexture);
             if (renderReady != null)
             {
                 renderReady(this, EventArgs.Empty);
