@@ -24,6 +24,14 @@ namespace Evtelio.Start
         private readonly GameObject root = new GameObject("Scene");
         private readonly GameObject prefabs = new GameObject("Prefabs");
 
+        // The scene's buttons whose names differ from their click handler's.
+        private static readonly Dictionary<string, string> HandlerButtons = new Dictionary<string, string>
+        {
+            { "Vouches", "vouchersButton" }, { "ImpressumButton", "btnImpressum" }, { "AgbButton", "btnAgb" }, { "PrivacyButton", "btnPrivacy" },
+            { "AfterVideoAbort", "AfterVideoCancelButton" }, { "AfterVideoSendRating", "AfterVideoSendButton" },
+            { "AfterVideoStarRatingButton", "AfterVideoStarRating" }, { "Button", "CloseButton" }
+        };
+
         public AppScene()
         {
             root.SetActive(false);
@@ -51,9 +59,9 @@ namespace Evtelio.Start
                 var index = i;
                 ((Button)Create(typeof(Button), languages.transform, LocalizationSupport.Languages[i].ToString())).onClick.AddListener(() => languages.SelectLanguage(index));
             }
-            Screen(MenuSwitcher.Screen.MainMenue, typeof(MainMenueController), typeof(ShareFunction));
+            Screen(MenuSwitcher.Screen.MainMenue, typeof(MainMenueController));
             Pager(Screen(MenuSwitcher.Screen.VideoSelection, typeof(VideoSelectionController)), typeof(VideoViewObjectComponent));
-            Screen(MenuSwitcher.Screen.VideoDetail, typeof(VideoDetailController), typeof(VideoContentPreview));
+            Screen(MenuSwitcher.Screen.VideoDetail, typeof(VideoDetailController), typeof(VideoContentPreview), typeof(ShareFunction));
             Pager(Screen(MenuSwitcher.Screen.CategorySelection, typeof(CoasterCategorySelectionController)), typeof(CoasterViewObjectComponent));
             Pager(Screen(MenuSwitcher.Screen.CoasterSelection, typeof(CoasterSelectionController)), typeof(CoasterViewObjectComponent));
             Screen(MenuSwitcher.Screen.Settings, typeof(SettingsController));
@@ -102,6 +110,11 @@ namespace Evtelio.Start
             }
             // A phone held in the hand: the menu starts on the flat screen.
             Set(shared[typeof(lanroLia_CameraManager)], "currentDeviceUSED", lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera);
+            // The screens lie inactive until the menu shows them.
+            foreach (var screen in Screens)
+            {
+                screen.SetActive(false);
+            }
             root.SetActive(true);
         }
 
@@ -164,6 +177,7 @@ namespace Evtelio.Start
             foreach (var type in types)
             {
                 shared[type] = go.AddComponent(type);
+                if (shared[type] is ViewController) Set(shared[type], "screenName", screen.ToString());
             }
             return go;
         }
@@ -232,27 +246,31 @@ namespace Evtelio.Start
                     {
                         continue;
                     }
-                    var value = Create(field.FieldType, component.transform, field.Name);
+                    // The rating panel's parts lie in its layout, shown only after a video.
+                    var parent = field.Name.StartsWith("AfterVideo") && field.Name != "AfterVideoLayout" ? ((GameObject)Field(type, "AfterVideoLayout").GetValue(component)).transform : component.transform;
+                    var value = Create(field.FieldType, parent, field.Name);
                     if (value != null) field.SetValue(component, value);
                 }
 
-                if (component is ViewController || component is BaseViewObject || component is MainMenueController)
+                if (component is ViewController || component is BaseViewObject || component is MainMenueController || component is QRCodeFullsize)
                 {
                     foreach (var method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
                         .Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Clicked") && m.GetParameters().Length <= 1))
                     {
                         // The button a serialized field names is the one wired to the handler;
-                        // a handler with an index gets one button per index.
                         var name = method.Name.Substring(2, method.Name.Length - 9);
                         var handler = method;
                         var indexed = handler.GetParameters().Length == 1;
-                        for (int i = 0; i < (indexed ? 5 : 1); i++)
+                        // a handler with an index is wired to each star image, with the count of
+                        // stars up to it.
+                        var field = Field(type, HandlerButtons.ContainsKey(name) ? HandlerButtons[name] : name) ?? Field(type, name + "Button");
+                        var value = field == null ? null : field.GetValue(component);
+                        var buttons = value is Image[] ? ((Image[])value).Select(image => image.gameObject.AddComponent<Button>()).ToArray()
+                            : new[] { value as Button ?? (Button)Create(typeof(Button), component.transform, name) };
+                        for (int i = 0; i < buttons.Length; i++)
                         {
-                            var field = indexed ? null : Field(type, name) ?? Field(type, name + "Button") ?? (name == "Vouches" ? Field(type, "vouchersButton") : null);
-                            var button = field != null && field.GetValue(component) is Button ? (Button)field.GetValue(component)
-                                : (Button)Create(typeof(Button), component.transform, indexed ? name + i : name);
-                            var args = indexed ? new object[] { i } : null;
-                            button.onClick.AddListener(() => handler.Invoke(component, args));
+                            var args = indexed ? new object[] { i + 1 } : null;
+                            buttons[i].onClick.AddListener(() => handler.Invoke(component, args));
                         }
                     }
                     // A text handler listens to the component's input fields.
