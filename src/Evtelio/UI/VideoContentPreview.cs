@@ -1037,8 +1037,9 @@ namespace Evtelio.UI
 
         /// <summary>
         /// Chooses the next state before the view switches back. A trailer returns to Default
-        /// without marking the film played; a full viewing marks it played and opens the rating
-        /// panel only when a rating exists and the user's own value is still zero or less.
+        /// without marking the film played; a full viewing marks it played, counts as a finished
+        /// video unless cancelled early, and opens the rating panel only when a rating exists and
+        /// the user's own value is still zero or less.
         /// </summary>
         public void OnVideoEnded(object o, VideoEndedEventArgs args)
         {
@@ -1059,6 +1060,11 @@ namespace Evtelio.UI
             else
             {
                 hasAlreadyPlayedVideo = true;
+
+                if (args.CancelledByUser == false || args.PlayedDuration > 0.8f)
+                {
+                    MenuSwitcher.Instance.AppReview.RiseVideoCounter();
+                }
 
                 if(productVo.Rating != null && productVo.Rating.Own <= 0)
                 {
