@@ -79,6 +79,7 @@ namespace Evtelio.Tests
 
             Assert.Equal(MenuSwitcher.Screen.MainMenue, Screen);
             Assert.Contains("Coasters", Texts(scene.Shown));
+            Assert.Contains("screen MainMenue", EvtelioGame.Instance.Analytics.Hits);
         }
 
         [Fact]
@@ -129,16 +130,24 @@ namespace Evtelio.Tests
         }
 
         [Fact]
-        public void RatingAfterTheVideoReachesTheBackend()
+        public void FullVideoIsCountedRatedAndShared()
         {
             Do("click English", "click Events", "item 0", "click PlayButton", "click CancelButton", "frames 300");
             var before = (int)Backend("rating?id=3")["count"];
+            Assert.Equal(1, PlayerPrefs.GetInt("finishedVideos"));
 
-            Do("click AfterVideoStarRatingButton3", "click AfterVideoSendRating");
+            // Send is enabled only once the chosen stars differ from the saved rating.
+            Do("click AfterVideoSendButton");
+            Assert.Equal(before, (int)Backend("rating?id=3")["count"]);
+            Do("click AfterVideoStarRating2", "click AfterVideoSendButton", "click ShareButton");
 
             var rating = Backend("rating?id=3&userIdentifier=" + SystemInfo.deviceUniqueIdentifier);
             Assert.Equal(before + 1, (int)rating["count"]);
             Assert.Equal(0.6f, (float)rating["own"]);
+            var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+            var intent = (AndroidJavaObject)((AndroidJavaObject)activity.Values["started"]).Values["EXTRA_INTENT"];
+            Assert.Equal("ACTION_SEND", intent.Values["action"]);
+            Assert.Equal(intent.Values["EXTRA_SUBJECT"] + " https://example.org/app", intent.Values["EXTRA_TEXT"]);
         }
 
         [Fact]
@@ -201,8 +210,18 @@ namespace Evtelio.Tests
 
             Do("click ShowFullscreenQRCode");
             Assert.NotNull(Dialog<QRCodeFullsize>());
-            Do("back");
+            Do("popup 0");
             Assert.Null(Dialog<QRCodeFullsize>());
+
+            // The saved ticket image carries the voucher's QR code.
+            Do("click ShareViaEmail");
+            var voucher = VoucherSetup.Instance.AvailableVouchers[0];
+            using (var image = SkiaSharp.SKBitmap.Decode(Path.Combine(Application.persistentDataPath, "EvtelioTickets", voucher.TicketId + ".jpg")))
+            {
+                var luminance = new ZXing.RGBLuminanceSource(image.Pixels.Select(p => p.Red).ToArray(), image.Width, image.Height, ZXing.RGBLuminanceSource.BitmapFormat.Gray8);
+                var code = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(luminance)));
+                Assert.Equal(VoucherSetup.Instance.GetPurchaseIdFromVoucher(voucher), code.Text);
+            }
         }
 
         [Theory]
@@ -229,7 +248,9 @@ namespace Evtelio.Tests
         [Fact]
         public void LanguageChangesTextsAndRequests()
         {
-            Do("click German", "click giftCodeButton", "type inputField NO-SUCH-CODE", "click sendButton");
+            Do("click German");
+            Assert.Contains("Achterbahnen", Texts(scene.Shown));
+            Do("click giftCodeButton", "type inputField NO-SUCH-CODE", "click sendButton");
 
             Assert.Contains("Dieser Code ist unbekannt.", Texts(Dialog<PopupDialog>()));
             Assert.EndsWith("/de", new Evtelio.Services.Requests.ProductsGetRequest().PathUrl);
@@ -241,8 +262,9 @@ namespace Evtelio.Tests
             Do("click English", "click settingsButton", "click Mute");
             Assert.Equal(0f, AudioListener.volume);
             Assert.Equal(1, PlayerPrefs.GetInt("mute"));
-            Do("click Mute", "click Impressum");
+            Do("click Mute", "click Impressum", "click btnAgb");
             Assert.Equal(MenuSwitcher.Screen.Impressum, Screen);
+            Assert.Contains("Terms and conditions.", Texts(scene.Shown));
 
             Do("back", "back", "click cardboardQuestion", "popup 0");
 
