@@ -72,6 +72,8 @@ namespace Evtelio.Start
             var words = line.Split(new[] { ' ' }, 3);
             var popup = OpenDialog();
             var screen = scene.Shown;
+            // What the user sees in front: the open dialog, else the screen.
+            var front = popup != null ? popup.gameObject : screen;
             switch (words[0])
             {
                 case "screens":
@@ -81,7 +83,7 @@ namespace Evtelio.Start
                     MenuSwitcher.Instance.SwitchMenu((MenuSwitcher.Screen)Enum.Parse(typeof(MenuSwitcher.Screen), words[1]));
                     break;
                 case "buttons":
-                    foreach (var button in scene.Buttons(popup != null ? popup.gameObject : screen))
+                    foreach (var button in scene.Buttons(front))
                         Console.WriteLine(button.name + ": " + string.Join(" ", button.GetComponentsInChildren<Text>().Select(t => t.text)) + (button.interactable ? string.Empty : " (disabled)"));
                     return;
                 case "click":
@@ -105,7 +107,7 @@ namespace Evtelio.Start
                     Run(int.Parse(words[1]));
                     return;
                 case "state":
-                    foreach (var text in (popup != null ? popup.gameObject : screen).GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
+                    foreach (var text in front.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
                         Console.WriteLine(text.name + ": " + text.text);
                     foreach (var item in Items(screen))
                         Console.WriteLine("item: " + Newtonsoft.Json.JsonConvert.SerializeObject(item.videoInfo));

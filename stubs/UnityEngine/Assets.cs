@@ -73,16 +73,13 @@ namespace UnityEngine
             var block = new Color[blockWidth * blockHeight];
             for (int j = 0; j < blockHeight; j++)
                 for (int i = 0; i < blockWidth; i++)
-                {
-                    var p = pixels[(y + j) * width + x + i];
-                    block[j * blockWidth + i] = new Color(p.r / 255f, p.g / 255f, p.b / 255f, p.a / 255f);
-                }
+                    block[j * blockWidth + i] = GetPixel(x + i, y + j);
             return block;
         }
         public void SetPixels(Color[] colors)
         {
             for (int k = 0; k < pixels.Length && k < colors.Length; k++)
-                pixels[k] = new Color32((byte)(colors[k].r * 255), (byte)(colors[k].g * 255), (byte)(colors[k].b * 255), (byte)(colors[k].a * 255));
+                SetPixel(k % width, k / width, colors[k]);
         }
 
         /// <summary>Reads the size from a PNG or JPEG header and keeps the bytes; false for anything else.</summary>

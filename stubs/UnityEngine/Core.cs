@@ -120,7 +120,7 @@ namespace UnityEngine
         // parts (the menu finds a hidden screen's animator, a dialog its new button's label).
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            return transform.Descendants().Where(t => includeInactive || t == transform || ActiveBelow(t))
+            return transform.Descendants().Where(t => includeInactive || ActiveBelow(t))
                 .SelectMany(t => t.gameObject.Components.OfType<T>()).FirstOrDefault();
         }
         private bool ActiveBelow(Transform t) { return t == transform || (t.gameObject.activeSelf && ActiveBelow(t.parent)); }

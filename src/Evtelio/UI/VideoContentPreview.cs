@@ -1045,6 +1045,8 @@ namespace Evtelio.UI
         {
             ProductVO productVo = TryGetDataAs<ProductVO>();
 
+            bool watched = args.CancelledByUser == false || args.PlayedDuration > 0.8f;
+
             if (productVo == null)
             {
                 Debug.LogError("ProductData found empty after VideoEnded....");
@@ -1061,7 +1063,7 @@ namespace Evtelio.UI
             {
                 hasAlreadyPlayedVideo = true;
 
-                if (args.CancelledByUser == false || args.PlayedDuration > 0.8f)
+                if (watched)
                 {
                     MenuSwitcher.Instance.AppReview.RiseVideoCounter();
                 }
@@ -1081,7 +1083,7 @@ namespace Evtelio.UI
             // 0.8.
             MenuSwitcher.Instance.SwitchViewBack(() =>
             {
-                if (args.CancelledByUser == false || args.PlayedDuration > 0.8f)
+                if (watched)
                 {
                     MenuSwitcher.Instance.AppReview.StartAppRating();
                 }
