@@ -127,7 +127,8 @@ namespace UnityEngine.Purchasing
             {
                 foreach (var d in definitions) if (collection.WithID(d.id) == null) collection.Items.Add(new Product(d));
             }
-            public void InitiatePurchase(Product product) { listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled); }
+            // Like a store's purchase dialog, the answer comes on a later frame.
+            public void InitiatePurchase(Product product) { Engine.OnNextFrame(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled)); }
             public void FetchAdditionalProducts(HashSet<ProductDefinition> additionalProducts, Action successCallback, Action<InitializationFailureReason> failCallback)
             {
                 Add(additionalProducts);

@@ -42,6 +42,8 @@ namespace Evtelio.Tests
             foreach (var line in lines) Program.Execute(scene, line);
         }
 
+        private Button BuyButton { get { return scene.Buttons(scene.Shown).First(b => b.name == "BuyButton"); } }
+
         private MenuSwitcher.Screen Screen { get { return MenuSwitcher.Instance.CurrentScreen; } }
 
         private string[] Texts(GameObject root)
@@ -169,10 +171,12 @@ namespace Evtelio.Tests
             Do("click English", "click Coasters", "item 0", "item 0", "click BuyButton");
             Assert.False(EvtelioGame.Instance.Purchaser.ProductList["com.evtelio.video1"].HasReceipt);
             Assert.Contains("Buy for -", Texts(scene.Shown));
+            Assert.True(BuyButton.interactable);
 
             Do("back", "back", "back", "click Tickets", "item 0", "item 0", "click BuyButton");
             Assert.Equal(MenuSwitcher.Screen.TicketDetail, Screen);
             Assert.Empty(VoucherSetup.Instance.AvailableVouchers);
+            Assert.True(BuyButton.interactable);
         }
 
         [Fact]

@@ -301,6 +301,9 @@ namespace UnityEngine
         private static readonly List<GameObject> doomed = new List<GameObject>();
         internal static void DestroyAtFrameEnd(GameObject go) { if (!doomed.Contains(go)) doomed.Add(go); }
         internal static void Unregister(GameObject go) { objects.Remove(go); }
+        // Answers from outside the scene (a store's purchase dialog) that arrive on the next frame.
+        private static readonly List<Action> nextFrame = new List<Action>();
+        internal static void OnNextFrame(Action action) { nextFrame.Add(action); }
 
         internal static IEnumerable<MonoBehaviour> ActiveBehaviours(GameObject root)
         {
@@ -359,6 +362,9 @@ namespace UnityEngine
         {
             FrameCount++;
             Time.Advance();
+            var answers = nextFrame.ToList();
+            nextFrame.Clear();
+            foreach (var answer in answers) answer();
             var live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.Components.OfType<MonoBehaviour>())
                 .Where(b => b.enabled && b.onEnabled).ToList();
             foreach (var b in live.Where(b => !b.started && !b.destroyed)) { b.started = true; Call(b, "Start"); }
@@ -401,6 +407,7 @@ namespace UnityEngine
             foreach (var go in objects.ToList()) if (go.transform.parent == null) go.DestroyNow();
             objects.Clear();
             doomed.Clear();
+            nextFrame.Clear();
         }
 
         internal static Object Clone(Object original, Transform parent)
