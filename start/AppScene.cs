@@ -140,7 +140,7 @@ namespace Evtelio.Start
         /// </summary>
         public IEnumerable<Button> Buttons(GameObject screen)
         {
-            return screen.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeInHierarchy);
+            return screen.GetComponentsInChildren<Button>();
         }
 
         /// <summary>
