@@ -186,12 +186,16 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            return StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName).Invoke(this, null));
+            var m = value == null ? Engine.Find(GetType(), methodName) : GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var c = StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
+            c.Name = methodName;
+            return c;
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.Done = true; Routines.Remove(routine); } }
-        public void StopCoroutine(string methodName) { foreach (var c in Routines.Where(c => c.Root.GetType().Name.Contains("<" + methodName + ">")).ToList()) StopCoroutine(c); }
+        // As in Unity, a name stops only the coroutines started by that name.
+        public void StopCoroutine(string methodName) { foreach (var c in Routines.Where(c => c.Name == methodName).ToList()) StopCoroutine(c); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Routines.Where(c => c.Root == routine).ToList()) StopCoroutine(c); }
         public void StopAllCoroutines() { foreach (var c in Routines.ToList()) StopCoroutine(c); }
 
@@ -210,6 +214,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly IEnumerator Root;
+        internal string Name;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private readonly MonoBehaviour owner;
         private object waitingFor;

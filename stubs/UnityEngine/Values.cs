@@ -68,7 +68,9 @@ namespace UnityEngine
         private Vector3 euler;
         private bool set;
         public static Quaternion identity { get { return new Quaternion(); } }
-        public Vector3 eulerAngles { get { return euler; } set { euler = value; set = true; } }
+        // As in Unity, the angles read back lie in 0..360: a pitch of -5 reads 355.
+        public Vector3 eulerAngles { get { return new Vector3(Degrees(euler.x), Degrees(euler.y), Degrees(euler.z)); } set { euler = value; set = true; } }
+        private static float Degrees(float a) { return (a % 360 + 360) % 360; }
         public static Quaternion Euler(Vector3 e) { return new Quaternion { euler = e, set = true }; }
         public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
         public static Quaternion operator *(Quaternion a, Quaternion b) { return Euler(a.euler + b.euler); }
@@ -156,8 +158,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; private set; }
-        public static float deltaTime { get; set; } = 0.05f;
-        public static float unscaledDeltaTime { get { return deltaTime; } }
+        public static float deltaTime { get { return unscaledDeltaTime * timeScale; } set { unscaledDeltaTime = value; } }
+        public static float unscaledDeltaTime { get; private set; } = 0.05f;
         public static float realtimeSinceStartup { get { return time; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return Engine.FrameCount; } }
