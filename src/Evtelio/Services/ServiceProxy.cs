@@ -420,7 +420,7 @@ namespace Evtelio.Services {
             }
 
             // Both product files write ProductSaveTime. The events file comes second, so its time
-            // wins, and a missing events file resets it to MinValue.
+            // wins, and a missing or unreadable events file resets it to MinValue.
             try {
                 if(Filesystem.FileExists(LocalDataPath, "videos.ar")) {
                     var storedData = Filesystem.LoadJson<LocalProductsVO>(LocalDataPath, "videos.ar");
@@ -447,6 +447,7 @@ namespace Evtelio.Services {
 
             } catch(Exception) {
                 AvailableEventProducts = null;
+                ProductSaveTime = DateTime.MinValue;
             }
 
 
@@ -482,9 +483,10 @@ namespace Evtelio.Services {
             RemoteLog.Log("LoadAssets", "Missing or old data, load new dataset from server.");
             AvailableCategories      = null;
             AvailableParks           = null;
-            AvailableCoasterProducts = null;
+            AvailableCoasters        = null;
             AvailableTickets         = null;
             AvailableCoasterProducts = null;
+            AvailableEventProducts   = null;
 
             LoadCategories();
             LoadCoasters();

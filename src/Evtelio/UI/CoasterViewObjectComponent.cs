@@ -27,6 +27,7 @@ namespace Evtelio.UI
         /// </summary>
         public void Awake()
         {
+            videoObjClick = GetComponent<lanroLia_VideoObjectClick>();
             if (contentImg == null)
             {
                 throw new NullReferenceException("Content Img property is empty. Please drag the content image to the " + GetType() + " prefab.");
@@ -53,9 +54,9 @@ namespace Evtelio.UI
             ImageLoader.GetImage(coaster.ImageUrl, result =>
                                  contentImg.sprite = result.AsSprite());
 
-            // Indexing element zero throws when no available park matches the coaster's park id.
-            ParkVO park = EvtelioGame.Instance.ServiceProxy.AvailableParks.Where(x => x.Id == coaster.Park).ToArray()[0];
-            parkTitle.text = park.Title;
+            // A coaster whose park id matches no available park gets an empty park title.
+            ParkVO park = EvtelioGame.Instance.ServiceProxy.AvailableParks.Where(x => x.Id == coaster.Park).FirstOrDefault();
+            parkTitle.text = park != null ? park.Title : string.Empty;
 
             if (videoObjClick != null)
             {

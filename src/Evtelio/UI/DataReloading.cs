@@ -58,8 +58,13 @@ namespace Evtelio.UI
 
             HeadlineText.text = LocalizationSupport.GetString("wifiStateHead");
 
-            // The handler is added to the proxy event here and never removed.
+            // The handler is added to the proxy event here and removed when the panel is destroyed.
             EvtelioGame.Instance.ServiceProxy.OnRequestItterationsExhausted += OnLoadingErrorOccured;
+        }
+
+        private void OnDestroy()
+        {
+            EvtelioGame.Instance.ServiceProxy.OnRequestItterationsExhausted -= OnLoadingErrorOccured;
         }
 
         public void Show()

@@ -74,11 +74,11 @@ namespace Evtelio.UI
             };
             codePostRequest.OnRequestFinishedHandler += response =>
             {
-                // An invalid or missing response never clears isRequestRunning or re-enables the
-                // button, so further sends are blocked until the screen is reopened.
+                // Every answer ends the request; an invalid or missing one leaves the button
+                // disabled until the code is edited.
+                this.isRequestRunning = false;
                 if (response != null && response.Model != null && response.Model.IsValid())
                 {
-                    this.isRequestRunning = false;
                     CouponVO coupon = response.Model.Response;
 
                     string messageText = string.Empty;
@@ -161,8 +161,12 @@ namespace Evtelio.UI
 
         private void AddTicketFromGift(int contentId, string couponCode)
         {
-            // First throws when the ticket id is not among the available tickets.
-            var targetTicketVo = EvtelioGame.Instance.ServiceProxy.AvailableTickets.First(x => x.Id == contentId);
+            // A ticket id that is not among the available tickets is skipped and adds no title.
+            var targetTicketVo = EvtelioGame.Instance.ServiceProxy.AvailableTickets.FirstOrDefault(x => x.Id == contentId);
+            if (targetTicketVo == null)
+            {
+                return;
+            }
 
             VoucherSetup.Instance.CreateVoucherFromTicket(targetTicketVo, couponCode, Store.GiftCode);
             // Titles are joined with commas, skipping the null start value; for example "A" then

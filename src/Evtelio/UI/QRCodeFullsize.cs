@@ -77,7 +77,7 @@ namespace Evtelio.UI
             // replaces the stored callback.
             is_open = true;
             callback = responseAction;
-            is_animating = animated;
+            is_animating = animated && groupAnimator;
 
             if (animated && groupAnimator)
             {
@@ -162,10 +162,12 @@ namespace Evtelio.UI
             }
             else
             {
-                // An immediate hide does not invoke the callback or clear the overrides, so the
+                // An immediate hide clears the overrides but does not invoke the callback, so the
                 // position reset from the position-based Show is not run on this path.
                 is_open = false;
                 gameObject.SetActive(false);
+                overwriteInAnimation = null;
+                overwriteOutAnimation = null;
             }
         }
 

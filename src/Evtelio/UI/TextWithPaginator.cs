@@ -22,11 +22,11 @@ namespace Evtelio.UI
     }
 
     /// <summary>
-    /// Integer division: 25 lines at 10 per page gives 2.
+    /// A partial last page counts: 25 lines at 10 per page gives 3, a text on one page gives 1.
     /// </summary>
     public int PageCount {
       get {
-        return (allLines != null) ? allLines.Length / AllowedLinesPerPage : 0;
+        return (allLines != null) ? (allLines.Length + AllowedLinesPerPage - 1) / AllowedLinesPerPage : 1;
       }
     }
 
@@ -93,7 +93,7 @@ namespace Evtelio.UI
     public void NextPage() {
       UiSFX.Instance.Click();
 
-      int nMaxPages = allLines != null ? allLines.Length / AllowedLinesPerPage : 0;
+      int nMaxPages = allLines != null ? (allLines.Length - 1) / AllowedLinesPerPage : 0;
       CurrentPageIndex = Math.Min(CurrentPageIndex + 1, nMaxPages);
       UpdateTextByPaginationIndex();
     }

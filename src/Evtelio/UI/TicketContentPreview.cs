@@ -256,9 +256,11 @@ namespace Evtelio.UI
         return;
       }
 
-      // The image arrives asynchronously; the sprite is replaced whenever the callback runs.
+      // The image arrives asynchronously; it is used only while its ticket is still shown.
       global::Services.ImageLoader.GetImage(ticket.Images.Selection, (result) => {
-        DetailImage.sprite = result.AsSprite();
+        if (TryGetDataAs<global::Services.VO.TicketVO>() == ticket) {
+          DetailImage.sprite = result.AsSprite();
+        }
       });
 
       DefaultHeadine.text = ticket.Title;

@@ -33,6 +33,7 @@ namespace Evtelio.UI
 
 		public void Awake ()
 		{
+			videoObjClick = GetComponent<lanroLia_VideoObjectClick> ();
 			if (contentImg == null) {
 				throw new System.MissingFieldException ("VoucherViewObjectComponent", "contentImg");
 			}

@@ -171,6 +171,9 @@ namespace Evtelio.UI
 			// The encoder's pixels are copied into a new texture owned here, so OnDisable can
 			// destroy it without touching the encoder's own texture.
 			Texture2D encodedTexture = CreateSmallQRCodeTexture ();
+			if (smallQRCodeTexture != null) {
+				Destroy (smallQRCodeTexture);
+			}
 			smallQRCodeTexture = new Texture2D (encodedTexture.width, encodedTexture.height);
 			Color[] pixels = encodedTexture.GetPixels (0, 0, encodedTexture.width, encodedTexture.height);
 			smallQRCodeTexture.SetPixels (pixels);
