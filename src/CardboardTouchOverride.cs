@@ -120,6 +120,9 @@ public class CardboardTouchOverride : MonoBehaviour {
         Vector3 oEuler = transform.localRotation.eulerAngles;
         Vector3 wEuler = transform.localRotation.eulerAngles;
         wEuler.x = 0f;
+        // eulerAngles reports x in 0..360, so 355 becomes -5 and the pitch levels the short way.
+        if (oEuler.x > 180)
+            oEuler.x -= 360;
 
         for (float t = 0.0f; t <= 1.0f; t += Time.deltaTime / 1f) {
             MonoCamera.transform.localRotation = Quaternion.Euler (Vector3.Lerp (oEuler, wEuler, t));

@@ -13,6 +13,10 @@ public class OnVRFokusChanged : MonoBehaviour {
         OVRManager.VrFocusAcquired += VrFocusAquired;
         OVRManager.VrFocusLost += VrFocusLost;
     }
+    void OnDestroy () {
+        OVRManager.VrFocusAcquired -= VrFocusAquired;
+        OVRManager.VrFocusLost -= VrFocusLost;
+    }
     public void VrFocusAquired()
     {
         Debug.Log("VrFocusAquired");

@@ -42,6 +42,12 @@ public class PreviewImageSwitcher : MonoBehaviour
         }
     }
 
+    // Disabling stops the switch coroutine, so it can no longer clear the busy flag.
+    void OnDisable()
+    {
+        coroutineBreak = false;
+    }
+
     public void init()
     {
         if (instance == null)

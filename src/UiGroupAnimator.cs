@@ -224,7 +224,8 @@ public class UiGroupAnimator : MonoBehaviour {
         isAnimating = true;
 
         // Runs the whole loop in a single frame, so only the final state of the loop is ever seen.
-        for (float i = 0; i <= 1; i += Time.deltaTime / anim.Seconds)
+        // The unscaled frame time keeps the loop moving while the time scale is zero.
+        for (float i = 0; i <= 1; i += Time.unscaledDeltaTime / anim.Seconds)
         {
             if (anim.UseLocalPosition)
             {
@@ -237,6 +238,17 @@ public class UiGroupAnimator : MonoBehaviour {
             transform.localScale = Vector3.Lerp(anim.StartScale, anim.GoalScale, i);
             AlphaChange(Mathf.Lerp(anim.StartAlpha, anim.GoalAlpha, i));
         }
+        // The loop can stop short of 1, so the goal values are set exactly here.
+        if (anim.UseLocalPosition)
+        {
+            transform.localPosition = anim.GoalPosition;
+        }
+        else
+        {
+            transform.position = anim.GoalPosition;
+        }
+        transform.localScale = anim.GoalScale;
+        AlphaChange(anim.GoalAlpha);
         isAnimating = false;
     }
 

@@ -76,10 +76,9 @@ public class VideoDownload
         // video.
         Filesystem.SaveText(ref lockContent, TargetPath, System.IO.Path.GetFileNameWithoutExtension(FileName) + ".lock", true);
         Debug.Log("downloading data");
-        client.DownloadFileAsync(download, path);
-        // State is set after the async call begins, so Waiting holds until the transfer is
-        // actually started.
+        // State is set before the async call begins, so a fast completion is not overwritten.
         DownloadState = State.Downloading;
+        client.DownloadFileAsync(download, path);
     }
 
     void client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
@@ -142,6 +141,7 @@ public class VideoDownload
         // Finished covers both a verified download and a user cancel. Error covers only a
         // transport failure or a size mismatch.
         DownloadState = shouldAbort ? State.Error : State.Finished;
+        client.Dispose();
 
         if(onFinish != null) onFinish.Invoke(this);
     }

@@ -87,13 +87,12 @@ public class lanroLia_CameraManager : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        // Destroy only removes this component and execution continues, so a later instance still
-        // overwrites the singleton reference.
-        if(instance != null) Destroy(this);
+        // A second instance removes itself and keeps the first as the singleton.
+        if(instance != null) { Destroy(this); return; }
         instance = this;
 
         //load components
-        if (menueSetup == null && menueSetup.layer != LayerMask.NameToLayer("MenuUI")) throw new MissingComponentException("No Canvase2DMenu on MenuUI layer found!");
+        if (menueSetup == null || menueSetup.layer != LayerMask.NameToLayer("MenuUI")) throw new MissingComponentException("No Canvase2DMenu on MenuUI layer found!");
         // Only a Canvas on the MenuUI setup object is switched; without one, the later render mode
         // switch has nothing to act on.
         menuCanvas = menueSetup.GetComponent<Canvas>();

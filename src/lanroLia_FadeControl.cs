@@ -129,7 +129,7 @@ public class lanroLia_FadeControl : MonoBehaviour {
 				if (index <= keyVal.Value) {
 					
 					//Now check what kind of material we use, personally i dont like non generic non meta-context code :P
-					if (keyVal.Key.GetType() == typeof(Image))
+					if (keyVal.Key is Graphic)
 					{
 						//we need the base class graphic, work on the component
 						Graphic thisImage = (Graphic)keyVal.Key;
@@ -177,10 +177,9 @@ public class lanroLia_FadeControl : MonoBehaviour {
 	}
 
 	public void fadeIn() {
-		// A coroutine started with an IEnumerator is not stopped by stopping its name, so a
-		// running fade can keep going beside the new one.
+		// The fade is started by name, so stopping that name ends a running fade first.
 		StopCoroutine("Fade");
-		StartCoroutine (Fade(true));
+		StartCoroutine ("Fade", true);
 		IsFadedIn = true;
 	}
 
@@ -190,7 +189,7 @@ public class lanroLia_FadeControl : MonoBehaviour {
         if (gameObject.activeInHierarchy)
         {
             StopCoroutine("Fade");
-            StartCoroutine(Fade(false));
+            StartCoroutine("Fade", false);
         }
 	}
 
@@ -201,7 +200,7 @@ public class lanroLia_FadeControl : MonoBehaviour {
 		//Now check what kind of material we use, personally i dont like non generic non meta-context code :P
 		foreach (KeyValuePair<UnityEngine.Object, float> keyVal in allMaterialsAndFadeValues)
 		{
-			if (keyVal.Key.GetType() == typeof(Image))
+			if (keyVal.Key is Graphic)
 			{
 				//we need the base class graphic, work on the component
 				Graphic thisImage = (Graphic)keyVal.Key;

@@ -69,9 +69,9 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         //Take controle over self and attached childs
         //Canvas Image
         Graphic calc = this.GetComponent<UnityEngine.UI.Graphic>();
-        // Unlike the fader, there are no duplicate key checks, and the root appears again among
-        // its own children, so a root Graphic or Renderer makes Add throw.
-        if (calc != null)
+        // The key check skips a graphic found twice, since GetComponentsInChildren also returns
+        // this object's own transform.
+        if (calc != null && !allMaterialsAndFadeValues.ContainsKey(calc))
         {
             //now this is the fade value after the process has come to an end
             allMaterialsAndFadeValues.Add(calc, calc.color.a);
@@ -82,7 +82,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         foreach (Transform trans in transforms)
         {
             calc = trans.GetComponent<UnityEngine.UI.Graphic>();
-            if (calc != null)
+            if (calc != null && !allMaterialsAndFadeValues.ContainsKey(calc))
             {
                 allMaterialsAndFadeValues.Add(calc, calc.color.a);
             }
@@ -90,7 +90,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
 
         //Take controle over renderer
         Renderer renderer = this.GetComponent<Renderer>();
-        if (renderer != null)
+        if (renderer != null && !allMaterialsAndFadeValues.ContainsKey(renderer.material))
         {
             //now this is the fade value after the process has come to an end
             allMaterialsAndFadeValues.Add(renderer.material, renderer.material.color.a);
@@ -101,7 +101,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         foreach (Transform trans in transforms_r)
         {
             renderer = trans.GetComponent<UnityEngine.Renderer>();
-            if (renderer != null)
+            if (renderer != null && !allMaterialsAndFadeValues.ContainsKey(renderer.material))
             {
                 allMaterialsAndFadeValues.Add(renderer.material, renderer.material.color.a);
             }
@@ -155,7 +155,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
                 {
 
                     //Now check what kind of material we use, personally i dont like non generic non meta-context code :P
-                    if (keyVal.Key.GetType() == typeof(Image))
+                    if (keyVal.Key is Graphic)
                     {
                         //we need the base class graphic, work on the component
                         Graphic thisImage = (Graphic)keyVal.Key;
@@ -222,7 +222,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         rotateObjectToCamera();
 
         StopCoroutine("Fade");
-        StartCoroutine(Fade(true));
+        StartCoroutine("Fade", true);
         IsFadedIn = true;
     }
 
@@ -243,7 +243,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         if (gameObject.activeInHierarchy)
         {
             StopCoroutine("Fade");
-            StartCoroutine(Fade(false));
+            StartCoroutine("Fade", false);
         }
     }
 
@@ -254,7 +254,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         //Now check what kind of material we use, personally i dont like non generic non meta-context code :P
         foreach (KeyValuePair<UnityEngine.Object, float> keyVal in allMaterialsAndFadeValues)
         {
-            if (keyVal.Key.GetType() == typeof(Image))
+            if (keyVal.Key is Graphic)
             {
                 //we need the base class graphic, work on the component
                 Graphic thisImage = (Graphic)keyVal.Key;

@@ -101,6 +101,7 @@ namespace Evtelio.Start
             }
             // The camera manager switches the render mode of the menu's canvas.
             var menuSetup = Field(typeof(lanroLia_CameraManager), "menueSetup").GetValue(shared[typeof(lanroLia_CameraManager)]) as GameObject;
+            menuSetup.layer = LayerMask.NameToLayer("MenuUI");
             menuSetup.AddComponent<Canvas>();
             menuSetup.AddComponent<InitUI_2DMenu>();
             var question = (CardboardQuestion)shared[typeof(CardboardQuestion)];

@@ -10,11 +10,11 @@ namespace Services.VO
 	[JsonObject(memberSerialization: MemberSerialization.OptIn)]
     public class StoreIdVO : BaseVO
     {
-        [JsonProperty(PropertyName = "apple", Required = Required.Always)]
+        [JsonProperty(PropertyName = "apple", Required = Required.AllowNull)]
         public string Apple { get; set; }
-        [JsonProperty(PropertyName = "google", Required = Required.Always)]
+        [JsonProperty(PropertyName = "google", Required = Required.AllowNull)]
         public string Google { get; set; }
-        [JsonProperty(PropertyName = "oculus", Required = Required.Always)]
+        [JsonProperty(PropertyName = "oculus", Required = Required.AllowNull)]
         public string Oculus { get; set; }
     }
 }

@@ -75,7 +75,7 @@ namespace Tests.Integration.JSON
         {
             if(this.DeserializedObject == null)
             {
-                reason = "Deserialized object is invalid or incorrect deserialized " + this.GetDeserializeObjectType().Name;
+                reason = "Deserialized object is invalid or incorrect deserialized " + this.GetDeserializeObjectType()?.Name;
                 return false;
             }
 
