@@ -241,6 +241,45 @@ namespace Evtelio.Tests
         }
 
         [Fact]
+        public void GiftCodeAfterAFailedSendAndForAnUnknownTicket()
+        {
+            Do("click English", "click giftCodeButton");
+            // No backend answers: the send fails, and the next one still goes out.
+            var backendUrl = System.Environment.GetEnvironmentVariable("EVTELIO_BACKEND_URL");
+            System.Environment.SetEnvironmentVariable("EVTELIO_BACKEND_URL", "http://127.0.0.1:" + Evtelio.Backend.BackendServer.FreePort() + "/");
+            try
+            {
+                Do("type inputField PARK-DAY", "click sendButton");
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("EVTELIO_BACKEND_URL", backendUrl);
+            }
+            Assert.Null(Dialog<PopupDialog>());
+
+            // The code's ticket is not among the loaded ones: its video is still given and shown.
+            EvtelioGame.Instance.ServiceProxy.AvailableTickets.RemoveAll(t => t.Id == 1);
+            Do("type inputField PARK-DAY", "click sendButton");
+
+            Assert.Contains("Video: Rocket POV", string.Join("\n", Texts(Dialog<PopupDialog>())));
+            Assert.Empty(VoucherSetup.Instance.AvailableVouchers);
+        }
+
+        [Fact]
+        public void PreviewSwitchesAgainAfterTheMenuWasHidden()
+        {
+            var switcher = MenuSwitcher.Instance.GetComponent<PreviewImageSwitcher>();
+            var product = EvtelioGame.Instance.ServiceProxy.AllAvailableProducts[0];
+            switcher.SwitchToVideo(product);
+            Assert.True(switcher.SwitchToVideoAsync(product));
+
+            switcher.gameObject.SetActive(false);
+            switcher.gameObject.SetActive(true);
+
+            Assert.True(switcher.SwitchToVideoAsync(product));
+        }
+
+        [Fact]
         public void EmptyGiftCodeIsNotSent()
         {
             Do("click English", "click giftCodeButton", "type inputField", "click sendButton");

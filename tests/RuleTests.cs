@@ -89,6 +89,92 @@ namespace Evtelio.Tests
         }
 
         [Fact]
+        public void PaginatorNextPageStopsOnTheLastPage()
+        {
+            TestScene.Create<UiSFX>();
+            var text = TestScene.Create<Evtelio.UI.TextWithPaginator>();
+            // Twenty one-line paragraphs at ten lines a page: two full pages.
+            text.OriginalText = string.Join("\n", Enumerable.Range(1, 20));
+
+            text.NextPage();
+            text.NextPage();
+
+            Assert.StartsWith("11", text.text);
+        }
+
+        [Fact]
+        public void AnimationsReachTheirGoalTheShortWay()
+        {
+            // A jump while the game is paused ends, exactly at the goal.
+            var animator = TestScene.Create<UiGroupAnimator>();
+            animator.UiChildren = new UnityEngine.UI.Graphic[0];
+            var jump = new UiGroupAnimator.AnimationInfomation { GoalPosition = new Vector3(3, 0, 0), StartScale = Vector3.one, GoalScale = Vector3.one, StartAlpha = 1f, GoalAlpha = 1f, Seconds = 0.32f };
+            Time.timeScale = 0f;
+            try
+            {
+                Assert.True(System.Threading.Tasks.Task.Run(() => animator.Animate(jump)).Wait(5000), "Animate does not end while paused");
+            }
+            finally
+            {
+                Time.timeScale = 1f;
+            }
+            Assert.Equal(new Vector3(3, 0, 0), animator.transform.position);
+
+            // Back to head tracking levels a slight upward pitch by a few degrees, not a whole turn.
+            var rig = new GameObject("Rig");
+            rig.SetActive(false);
+            var touch = rig.AddComponent<CardboardTouchOverride>();
+            TestScene.SetField(touch, "MonoCamera", rig.AddComponent<Camera>());
+            touch.ActivateGyroUi = new GameObject("ActivateGyro");
+            rig.SetActive(true);
+            rig.transform.localRotation = Quaternion.Euler(-5f, 0f, 0f);
+            touch.StartCoroutine("BackToHeadtracking");
+            Engine.Run(() => false, 10);
+            Assert.InRange(rig.transform.localRotation.eulerAngles.x, 355f, 360f);
+
+            // After an immediate hide, a plain show plays the default animation, not the last override.
+            var qrCode = animator.gameObject.AddComponent<Evtelio.UI.QRCodeFullsize>();
+            TestScene.SetField(qrCode, "groupAnimator", animator);
+            qrCode.Show(new Vector3(5, 0, 0), null);
+            Engine.Run(() => false, 20);
+            qrCode.Hide(false);
+            animator.gameObject.SetActive(true);
+            animator.transform.position = new Vector3(0, 7, 0);
+            qrCode.Show(true, null);
+            Engine.Run(() => false, 20);
+            Assert.Equal(new Vector3(0, 7, 0), animator.transform.position);
+        }
+
+        [Fact]
+        public void FadeInEndsARunningFadeOut()
+        {
+            new Evtelio.Start.AppScene();
+            var fader = new GameObject("Fader");
+            fader.AddComponent<UnityEngine.UI.Image>();
+            var fade = fader.AddComponent<lanroLia_FadeControl>();
+            // A graphic on the panel's own object is taken once, and Awake hides the panel.
+            var panel = new GameObject("Panel");
+            panel.AddComponent<UnityEngine.UI.Image>();
+            var control = panel.AddComponent<lanroLia_PanelControlLite>();
+            Assert.False(panel.activeSelf);
+            Engine.Step();
+
+            fader.SetActive(true);
+            fade.fadeIn();
+            control.fadeIn();
+            Engine.Run(() => false, 10);
+            fade.fadeOut();
+            control.fadeOut();
+            Engine.Run(() => false, 2);
+            fade.fadeIn();
+            control.fadeIn();
+            Engine.Run(() => false, 20);
+
+            Assert.True(fader.activeSelf && fade.IsFadedIn);
+            Assert.True(panel.activeSelf && control.IsFadedIn);
+        }
+
+        [Fact]
         public void FailedImageLoadsAreRetriedFiveTimes()
         {
             // A backend whose data names images it does not serve.
