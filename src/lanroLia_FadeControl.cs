@@ -139,15 +139,6 @@ public class lanroLia_FadeControl : MonoBehaviour {
 						thisImage.color = col;
 					}
 
-					if (keyVal.Key.GetType() == typeof(UnityEngine.UI.Text))
-					{
-						Text thisText = (Text)keyVal.Key;
-						Color col = thisText.color;
-						col.a = index;
-						
-						thisText.color = col;
-					}
-
 					if (keyVal.Key.GetType() == typeof(UnityEngine.Material))
 					{
 						//Yes this is the easy task
@@ -208,15 +199,6 @@ public class lanroLia_FadeControl : MonoBehaviour {
 				col.a = 0f;
 				
 				thisImage.color = col;
-			}
-			
-			if (keyVal.Key.GetType() == typeof(Text))
-			{
-				Text thisText = (Text)keyVal.Key;
-				Color col = thisText.color;
-				col.a = 0f;
-				
-				thisText.color = col;
 			}
 			
 			if (keyVal.Key.GetType() == typeof(Material))

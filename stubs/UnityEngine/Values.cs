@@ -158,8 +158,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; private set; }
-        public static float deltaTime { get { return unscaledDeltaTime * timeScale; } set { unscaledDeltaTime = value; } }
-        public static float unscaledDeltaTime { get; private set; } = 0.05f;
+        public static float deltaTime { get { return unscaledDeltaTime * timeScale; } }
+        public static float unscaledDeltaTime { get; } = 0.05f;
         public static float realtimeSinceStartup { get { return time; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return Engine.FrameCount; } }

@@ -93,7 +93,7 @@ namespace Evtelio.UI
     public void NextPage() {
       UiSFX.Instance.Click();
 
-      int nMaxPages = allLines != null ? (allLines.Length - 1) / AllowedLinesPerPage : 0;
+      int nMaxPages = PageCount - 1;
       CurrentPageIndex = Math.Min(CurrentPageIndex + 1, nMaxPages);
       UpdateTextByPaginationIndex();
     }
