@@ -16,11 +16,6 @@ public class DataTransferController : MonoBehaviour
         Instance = this;
     }
 
-    public void setNextView(int screen)
-    {
-        nextView = (MenuSwitcher.Screen)screen;
-    }
-
     public void setNextView(MenuSwitcher.Screen screen)
     {
         nextView = screen;

@@ -187,10 +187,10 @@ public class MenuSwitcher : MonoBehaviour
         if (langSelector.LanguageWasSet)
         {
             //show MainMenu
-            Screens[3].SetActive(true);
+            Screens[(int)Screen.MainMenue].SetActive(true);
             CurrentScreen = Screen.MainMenue;
 
-            Button[] buttonsOnScreen = Screens[3].GetComponentsInChildren<Button>();
+            Button[] buttonsOnScreen = Screens[(int)Screen.MainMenue].GetComponentsInChildren<Button>();
             foreach (Button b in buttonsOnScreen)
             {
                 Color untouchedImage = b.image.color;
@@ -201,7 +201,7 @@ public class MenuSwitcher : MonoBehaviour
         else
         {
             //show FreeToUseScreen
-            Screens[0].SetActive(true);
+            Screens[(int)Screen.FreeToUse].SetActive(true);
             // Without a chosen language the app opens on screen 0, which also matches the value
             // set in the constructor.
             CurrentScreen = Screen.FreeToUse;

@@ -242,7 +242,7 @@ public class VideoPager : SwipeReciever
         bool willUseA = !useAlternateLayout;
 
         // Paging controls appear only when the data fills more than one page of three.
-        multipleVideoPages = DataLength > 3;
+        multipleVideoPages = DataLength > EntriesPerPage;
         nextButton.SetActive(multipleVideoPages);
         lastButton.SetActive(multipleVideoPages);
         pageIndicatorGroup.SetActive(multipleVideoPages);
@@ -444,9 +444,9 @@ public class VideoPager : SwipeReciever
 
         progress = CleanProgress(progress);
 
-		// This check uses the default enum value instead of MonoScreenCamera as in PagingAsync, so
-		// the two offsets can differ on some devices.
-		float correction = lanroLia_CameraManager.CurrentDeviceUSED != default(lanroLia_CameraManager.SupportedCameraTypes) 
+		// This check uses Oculus instead of MonoScreenCamera as in PagingAsync, so the two
+		// offsets can differ on some devices.
+		float correction = lanroLia_CameraManager.CurrentDeviceUSED != lanroLia_CameraManager.SupportedCameraTypes.Oculus 
 			? 1.0f 
 			: 0.01f;
 

@@ -121,7 +121,7 @@ public class lanroLia_FadeControl : MonoBehaviour {
 		// slightly outside the range.
 		while ((thisIsAFadeIn && index <= 1f) || (!thisIsAFadeIn && index >= 0f)) {
 			//Lets see the articifial complexity, exspectially from the assumption of already mixed alpha values in the inspector
-			index = index + Time.deltaTime * time * (thisIsAFadeIn ? 1 : -1);
+			index = index + Time.deltaTime * time * status;
             
 			foreach (KeyValuePair<UnityEngine.Object, float> keyVal in allMaterialsAndFadeValues)
 			{

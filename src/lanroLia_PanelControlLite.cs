@@ -146,7 +146,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         {
 
             //Lets see the articifial complexity, exspectially from the assumption of already mixed alpha values in the inspector
-            index = index + Time.deltaTime * time * (thisIsAFadeIn ? 1 : -1);
+            index = index + Time.deltaTime * time * status;
 
             foreach (KeyValuePair<UnityEngine.Object, float> keyVal in allMaterialsAndFadeValues)
             {

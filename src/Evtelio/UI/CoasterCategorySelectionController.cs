@@ -68,7 +68,7 @@ namespace Evtelio.UI
             // Group type is reset to zero before entering video selection so the next screen
             // starts from that group.
             VideoSetup.Instance.setCurrendGroupType(0);
-            MenuSwitcher.Instance.SwitchMenu(1);
+            MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.VideoSelection);
         }
 
         /// <summary>

@@ -101,9 +101,8 @@ namespace Evtelio.UI
         {
             UiSFX.Instance.Click();
 
-            // The view number is stored before SwitchMenu is called. The numbers this class stores
-            // are 10, 4, 1, 5 and 13, one for each target screen.
-            DataTransferController.Instance.setNextView(10);
+            // The target view is stored before SwitchMenu is called.
+            DataTransferController.Instance.setNextView(MenuSwitcher.Screen.VoucherSelection);
             MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.VoucherSelection);
         }
 
@@ -137,7 +136,7 @@ namespace Evtelio.UI
         {
             UiSFX.Instance.Click();
 
-            DataTransferController.Instance.setNextView(4);
+            DataTransferController.Instance.setNextView(MenuSwitcher.Screen.CategorySelection);
             MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.CategorySelection);
         }
 
@@ -148,10 +147,10 @@ namespace Evtelio.UI
         {
             UiSFX.Instance.Click();
 
-            // Events go straight to video selection. Before switching, view 1 is stored, the
+            // Events go straight to video selection. Before switching, that view is stored, the
             // content index is set to -1 and the group type to 1, while the coaster and ticket
             // paths go to a selection screen.
-            DataTransferController.Instance.setNextView(1);
+            DataTransferController.Instance.setNextView(MenuSwitcher.Screen.VideoSelection);
             DataTransferController.Instance.setContentIDIndex(-1);
 
             VideoSetup.Instance.setCurrendGroupType(1);
@@ -166,7 +165,7 @@ namespace Evtelio.UI
         {
             UiSFX.Instance.Click();
 
-            DataTransferController.Instance.setNextView(5);
+            DataTransferController.Instance.setNextView(MenuSwitcher.Screen.CoasterSelection);
             MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.CoasterSelection);
         }
 
@@ -185,7 +184,7 @@ namespace Evtelio.UI
             }
             else
             {
-                DataTransferController.Instance.setNextView(13);
+                DataTransferController.Instance.setNextView(MenuSwitcher.Screen.GiftCode);
                 MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.GiftCode);
             }
         }

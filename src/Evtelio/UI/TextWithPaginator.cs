@@ -126,7 +126,7 @@ namespace Evtelio.UI
         int endStartOffset = (i + 1 < subLines.Count) ? subLines[i + 1].startCharIdx: OriginalText.Length;
         int length = endStartOffset - startOffset;
         if (length > 0 && startOffset < OriginalText.Length && endStartOffset <= OriginalText.Length) {
-          String res = OriginalText.Substring(startOffset, endStartOffset - startOffset);
+          String res = OriginalText.Substring(startOffset, length);
           // Trimming removes the whitespace left at the wrap points at the page edges.
           if (i == 0) {
             res = res.TrimStart();

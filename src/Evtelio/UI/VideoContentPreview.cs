@@ -1707,7 +1707,7 @@ namespace Evtelio.UI
         {
             ProductVO productData = TryGetDataAs<ProductVO>();
 
-            if(productData != null && productVo.Id == TryGetDataAs<ProductVO>().Id)
+            if(productData != null && productVo.Id == productData.Id)
             {
                 hasDownloadedVideo = false;
 
@@ -1728,7 +1728,7 @@ namespace Evtelio.UI
         {
             ProductVO productData = TryGetDataAs<ProductVO>();
 
-            if(productData != null && productVo.Id == TryGetDataAs<ProductVO>().Id)
+            if(productData != null && productVo.Id == productData.Id)
             {
                 switch(State)
                 {
@@ -1751,7 +1751,7 @@ namespace Evtelio.UI
         {
             ProductVO productData = TryGetDataAs<ProductVO>();
 
-            if (productData != null && productVo.Id == TryGetDataAs<ProductVO>().Id)
+            if (productData != null && productVo.Id == productData.Id)
             {
                 UpdateDownloadProgress();
             }
