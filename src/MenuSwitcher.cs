@@ -546,7 +546,7 @@ public class MenuSwitcher : MonoBehaviour
             else
             {
                 // Check for Oculus on Desktop
-                inputModule.enabled = false || (Debug.isDebugBuild && !(lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Oculus));
+                inputModule.enabled = Debug.isDebugBuild && !(lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Oculus);
                 // prepare rotation toggle - doesn't do harm on non-hand held (desktop)
                 if (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera)
                     screenRotationToggle.OpenRotation();
@@ -577,7 +577,7 @@ public class MenuSwitcher : MonoBehaviour
             {
                 //enable VR Input System only on Daydream/Cardboard
                 vrClickManager.fadeOutCrosshairInstant();
-                inputModule.enabled = false || (Debug.isDebugBuild && !(lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Oculus));
+                inputModule.enabled = Debug.isDebugBuild && !(lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Oculus);
                 videoControllManager.useVRVideoControl(true);
                 Debug.Log("3D UI enabled");
             }

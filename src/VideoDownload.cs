@@ -151,8 +151,8 @@ public class VideoDownload
         // Byte counts are scaled to 0..95 with two decimals, for example 512 of 1024 bytes gives
         // 47.5. If the total size is unknown, the reported total is not positive and the result is
         // not a usable percentage.
-        double received = double.Parse(e.BytesReceived.ToString());
-        double total = double.Parse(e.TotalBytesToReceive.ToString());
+        double received = e.BytesReceived;
+        double total = e.TotalBytesToReceive;
         double percentage = Math.Round(received / total * 95.0f, 2);
         Progress = (float)percentage;
         if(onProgress != null) onProgress.Invoke(this);

@@ -422,7 +422,7 @@ public class VideoPager : SwipeReciever
         {            
             // The swipe direction is fixed at the first move. Progress in the opposite direction
             // is clamped to 0 by CleanProgress for the rest of the swipe.
-            nextDirection = progress >= 0 ? true : false;
+            nextDirection = progress >= 0;
             newIndex = nextDirection ? NextPageIndex : PrevPageIndex;
 
             // This fills the inactive group, which is the opposite of InitSwipe's activeAnimator,

@@ -129,17 +129,14 @@ public class lanroLia_CameraManager : MonoBehaviour
     public void activateCamera(SupportedCameraTypes cameraDevice, bool alsoSwitchMenu = false, bool force = false)
     {
         //load components
-        var inputModule = UnityEngine.EventSystems.EventSystem.current.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+        var inputModuleStandalone = UnityEngine.EventSystems.EventSystem.current.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
         // All three input modules must sit on the current EventSystem object; each switch throws
         // before touching any camera if one is missing.
-        if (inputModule == null) throw new MissingComponentException("No StandaloneInputModule on EventSystem GameObject found!");
-        var inputModuleStandalone = inputModule;
-        var vrInputModule = UnityEngine.EventSystems.EventSystem.current.GetComponent<VRInputModule>();
-        if (vrInputModule == null) throw new MissingComponentException("No VRInputModule on EventSystem GameObject found!");
-        var inputModuleVr = vrInputModule;
-        var gvrInputModule = UnityEngine.EventSystems.EventSystem.current.GetComponent<GvrPointerInputModule>();
-        if (gvrInputModule == null) throw new MissingComponentException("No GvrPointerInputModule on EventSystem GameObject found!");
-        var inputModuleGvr = gvrInputModule;
+        if (inputModuleStandalone == null) throw new MissingComponentException("No StandaloneInputModule on EventSystem GameObject found!");
+        var inputModuleVr = UnityEngine.EventSystems.EventSystem.current.GetComponent<VRInputModule>();
+        if (inputModuleVr == null) throw new MissingComponentException("No VRInputModule on EventSystem GameObject found!");
+        var inputModuleGvr = UnityEngine.EventSystems.EventSystem.current.GetComponent<GvrPointerInputModule>();
+        if (inputModuleGvr == null) throw new MissingComponentException("No GvrPointerInputModule on EventSystem GameObject found!");
         
 
         //only switch if needed except forced

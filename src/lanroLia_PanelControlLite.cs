@@ -61,7 +61,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
     private void Update()
     {
         // Facing the camera every frame happens only while faded in and only when the flag is set.
-        if (isFadedIn )if(alwaysLookAtTheCamera) rotateObjectToCamera();
+        if (isFadedIn && alwaysLookAtTheCamera) rotateObjectToCamera();
     }
 
     private void collectAllMaterialsAndFadeValues()

@@ -504,11 +504,8 @@ namespace Evtelio.Services {
             var request = new UpdateStatusGetRequest(TargetEnvironment.Production);
             request.OnRequestFinishedHandler += response => {
                 if(response != null && response.Model != null) {
-                    var model = response.Model;
-                    var res = model.Response;
-
                     if(responseCallback != null) {
-                        responseCallback(res);
+                        responseCallback(response.Model.Response);
                     }
                 } else {
                     if(responseCallback != null) {
@@ -702,15 +699,13 @@ namespace Evtelio.Services {
                     var products = model.Response;
 
                     // coaster videos
-                    var coasterProducts = products.Products.Where(o => o.GroupType == ProductGroupType.Coaster).ToList();
-                    AvailableCoasterProducts = coasterProducts;
+                    AvailableCoasterProducts = products.Products.Where(o => o.GroupType == ProductGroupType.Coaster).ToList();
 
                     var localData = LocalProductsVO.FromProducts(AvailableCoasterProducts);
                     SaveDataToUserStorage<LocalProductsVO>(localData, LocalDataPath, "videos.ar");
 
                     // event videos
-                    var eventProducts = products.Products.Where(o => o.GroupType == ProductGroupType.Event).ToList();
-                    AvailableEventProducts = eventProducts;
+                    AvailableEventProducts = products.Products.Where(o => o.GroupType == ProductGroupType.Event).ToList();
                     localData = LocalProductsVO.FromProducts(AvailableEventProducts);
                     SaveDataToUserStorage<LocalProductsVO>(localData, LocalDataPath, "events.ar");
 

@@ -53,8 +53,7 @@ namespace Evtelio.UI
                 // The sprite covers the whole texture, with its pivot at the bottom-left and one
                 // pixel per unit; a 256 by 256 texture gives a 256 by 256 unit sprite. A null
                 // texture throws when its width is read.
-                var sprite = Sprite.Create(content, new Rect(0, 0, content.width, content.height), new Vector2(0, 0), 1);
-                QRCodeImage.sprite = sprite;
+                QRCodeImage.sprite = Sprite.Create(content, new Rect(0, 0, content.width, content.height), new Vector2(0, 0), 1);
             }
         }
 

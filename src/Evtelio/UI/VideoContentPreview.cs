@@ -1427,7 +1427,7 @@ namespace Evtelio.UI
 
                 // Uses the same ceil conversion as ApplyOwnRating, so both sides of the comparison
                 // count stars the same way.
-                int currentProductRating = productVo.Rating != null ? (int) Mathf.CeilToInt(productVo.Rating.Own * AfterVideoStarRating.Length) : 0;
+                int currentProductRating = productVo.Rating != null ? Mathf.CeilToInt(productVo.Rating.Own * AfterVideoStarRating.Length) : 0;
 
                 bool newValueDifferentFromCurrent = (currentProductRating != index);
 
@@ -1468,7 +1468,7 @@ namespace Evtelio.UI
                 // from them; for example, four full stars out of five give 0.8 below.
                 int ownValue = AfterVideoStarRating.Count(x => x.sprite == AfterVideoRatingStarFull);
 
-                RatingVO updatedRating = VideoSetup.Instance.UpdateVideoRatingsOwnValue(productVo.Id, (float)ownValue / (float) AfterVideoStarRating.Length);
+                RatingVO updatedRating = VideoSetup.Instance.UpdateVideoRatingsOwnValue(productVo.Id, (float)ownValue / AfterVideoStarRating.Length);
 
                 // When VideoSetup returns an updated RatingVO, it replaces the product's rating
                 // and refreshes the average stars; the server value then comes from it, and
@@ -1485,7 +1485,7 @@ namespace Evtelio.UI
                 {
                     UserId = EvtelioGame.Instance.UniqueUserDiviceId,
                     VideoId = productVo.Id,
-                    Value = updatedRating != null ? updatedRating.Own : (float)ownValue / (float) AfterVideoStarRating.Length
+                    Value = updatedRating != null ? updatedRating.Own : (float)ownValue / AfterVideoStarRating.Length
                 };
 
                 // The request is started without waiting for a reply, and the view switches to

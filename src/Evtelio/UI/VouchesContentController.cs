@@ -394,15 +394,13 @@ namespace Evtelio.UI
 			// Passes the purchase id, 128 and 0, the encoder's logo ratio, and then fully
 			// transparent white and opaque black as the two colors.
 			var productData = TryGetDataAs<VoucherVO> ();
-			Texture2D encodedTexture = qrCodeController.Encode (
+			return qrCodeController.Encode (
 				VoucherSetup.Instance.GetPurchaseIdFromVoucher (productData),
 				128, 
 				0, 
 				qrCodeController.e_EmbedLogoRatio, 
 				new Color (1, 1, 1, 0f),
 				Color.black); 
-
-			return encodedTexture;
 		}
 
 		/// <summary>
@@ -414,11 +412,10 @@ namespace Evtelio.UI
 			// Encodes the same purchase id with 1024 instead of 128 and leaves the remaining
 			// arguments to Encode's optional defaults.
 			var productData = TryGetDataAs<VoucherVO> ();
-			Texture2D encodedTexture = qrCodeController.Encode (
+			return qrCodeController.Encode (
 				VoucherSetup.Instance.GetPurchaseIdFromVoucher (productData),
 				1024
 			);
-			return encodedTexture;
 		}
 	}// end of class
 } // end of namespace

@@ -40,8 +40,7 @@ namespace Services.Requests
                 var host = new Uri(Host);
                 var baseUri = new Uri(host, PathUrl);
                 string queryString = GetQueryString(QueryParameters);
-                var uri = baseUri.AbsoluteUri + queryString;
-                return uri;
+                return baseUri.AbsoluteUri + queryString;
             }
         }
 

@@ -35,9 +35,7 @@ namespace Evtelio.Services.Requests
 
         protected override WWW CreateWww()
         {
-            var form = CreateForm();
-            WWW www = new WWW(Url, form.data, Headers);
-            return www;
+            return new WWW(Url, CreateForm().data, Headers);
         }
 
         protected abstract WWWForm CreateForm();

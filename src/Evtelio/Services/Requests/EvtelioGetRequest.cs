@@ -31,8 +31,7 @@ namespace Evtelio.Services.Requests
         /// </summary>
         protected override WWW CreateWww()
         {
-            WWW www = new WWW(Url);
-            return www;
+            return new WWW(Url);
         }
     }
 }

@@ -35,9 +35,7 @@ namespace Evtelio.Services.Requests
 
         protected override WWW CreateWww()
         {
-            var form = CreateBinaryData();
-            WWW www = new WWW(Url, form, Headers );
-            return www;
+            return new WWW(Url, CreateBinaryData(), Headers );
         }
 
 
