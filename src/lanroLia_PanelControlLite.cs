@@ -68,23 +68,23 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
     {
         //Take controle over self and attached childs
         //Canvas Image
-        Graphic calc = this.GetComponent<UnityEngine.UI.Graphic>();
+        Graphic graphic = this.GetComponent<UnityEngine.UI.Graphic>();
         // The key check skips a graphic found twice, since GetComponentsInChildren also returns
         // this object's own transform.
-        if (calc != null && !allMaterialsAndFadeValues.ContainsKey(calc))
+        if (graphic != null && !allMaterialsAndFadeValues.ContainsKey(graphic))
         {
             //now this is the fade value after the process has come to an end
-            allMaterialsAndFadeValues.Add(calc, calc.color.a);
+            allMaterialsAndFadeValues.Add(graphic, graphic.color.a);
         }
 
         //collect all childs graphics
         Transform[] transforms = this.GetComponentsInChildren<Transform>();
         foreach (Transform trans in transforms)
         {
-            calc = trans.GetComponent<UnityEngine.UI.Graphic>();
-            if (calc != null && !allMaterialsAndFadeValues.ContainsKey(calc))
+            graphic = trans.GetComponent<UnityEngine.UI.Graphic>();
+            if (graphic != null && !allMaterialsAndFadeValues.ContainsKey(graphic))
             {
-                allMaterialsAndFadeValues.Add(calc, calc.color.a);
+                allMaterialsAndFadeValues.Add(graphic, graphic.color.a);
             }
         }
 
@@ -116,7 +116,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
         float time = 3f;
 
         //Oh, thats DAMN simple calculations for an startvalue
-        float index = thisIsAFadeIn ? 0f : 1f;
+        float alpha = thisIsAFadeIn ? 0f : 1f;
 
         //Oh, now i need to increase and decrease the value over time with calculation in the while bullet
         //Thus i need the time stable multiplier
@@ -142,16 +142,16 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
             GvrControllerPointer.SetActive(thisIsAFadeIn);
         }
 
-        while ((thisIsAFadeIn && index <= 1f) || (!thisIsAFadeIn && index >= 0f))
+        while ((thisIsAFadeIn && alpha <= 1f) || (!thisIsAFadeIn && alpha >= 0f))
         {
 
             //Lets see the articifial complexity, exspectially from the assumption of already mixed alpha values in the inspector
-            index = index + Time.deltaTime * time * status;
+            alpha = alpha + Time.deltaTime * time * status;
 
             foreach (KeyValuePair<UnityEngine.Object, float> keyVal in allMaterialsAndFadeValues)
             {
                 //Do only if the inspector alpha was not getting lower than the fading currently
-                if (index <= keyVal.Value)
+                if (alpha <= keyVal.Value)
                 {
 
                     //Now check what kind of material we use, personally i dont like non generic non meta-context code :P
@@ -160,7 +160,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
                         //we need the base class graphic, work on the component
                         Graphic thisImage = (Graphic)keyVal.Key;
                         Color col = thisImage.color;
-                        col.a = index;
+                        col.a = alpha;
 
                         thisImage.color = col;
                     }
@@ -172,7 +172,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour {
 
                         //Name the values like a human being, not like a higher mind :)
                         Color col = thisMaterial.color;
-                        col.a = index;
+                        col.a = alpha;
 
                         thisMaterial.color = col;
                     }

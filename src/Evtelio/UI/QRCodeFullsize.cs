@@ -108,7 +108,7 @@ namespace Evtelio.UI
             // pos while shrinking.
             var startPos = groupAnimator.transform.position;
 
-            var anim1 = new UiGroupAnimator.AnimationInfomation()
+            var inAnimation = new UiGroupAnimator.AnimationInfomation()
             {
                 UseLocalPosition = false,
                 StartPosition = pos,
@@ -120,7 +120,7 @@ namespace Evtelio.UI
                 Seconds = InOutAnimationTime
             };
 
-            var anim2 = new UiGroupAnimator.AnimationInfomation()
+            var outAnimation = new UiGroupAnimator.AnimationInfomation()
             {
                 UseLocalPosition = false,
                 StartPosition = startPos, 
@@ -132,8 +132,8 @@ namespace Evtelio.UI
                 Seconds = InOutAnimationTime
             };
   
-            overwriteInAnimation = anim1;
-            overwriteOutAnimation = anim2;
+            overwriteInAnimation = inAnimation;
+            overwriteOutAnimation = outAnimation;
             // The wrapper resets the position first, because the out animation leaves the view at
             // pos. It then calls the caller's action, if one was given.
             Show(true, () =>

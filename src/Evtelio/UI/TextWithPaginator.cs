@@ -53,9 +53,9 @@ namespace Evtelio.UI
         } else {
           // Line breaks depend on the rect's current size, so the pages only match the layout at
           // the time of setting.
-          var erhh = GetGenerationSettings(rectTransform.rect.size);
+          var settings = GetGenerationSettings(rectTransform.rect.size);
 
-          generator.Populate(value, erhh);
+          generator.Populate(value, settings);
 
           if (generator.lineCount > AllowedLinesPerPage) {
             allLines = generator.GetLinesArray();

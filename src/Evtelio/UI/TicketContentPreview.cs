@@ -566,8 +566,8 @@ namespace Evtelio.UI
       // The cardboard prompt is skipped in VR, in persistent cardboard mode, on tablets, and
       // without a gyroscope. Debug builds still prompt on devices without a gyroscope.
       bool hasNoGyro = !SystemInfo.supportsGyroscope && !Debug.isDebugBuild;
-      bool needsCardboard = VideoSetup.Instance.PersistentCardboardMode;
-      return lanroLia_CameraManager.Instance.IsVR() || hasNoGyro || needsCardboard || EvtelioGame.Instance.IsTablet;
+      bool hasEnabledPersistentCardboardMode = VideoSetup.Instance.PersistentCardboardMode;
+      return lanroLia_CameraManager.Instance.IsVR() || hasNoGyro || hasEnabledPersistentCardboardMode || EvtelioGame.Instance.IsTablet;
     }
     #endregion
 

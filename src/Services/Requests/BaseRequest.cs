@@ -199,19 +199,19 @@ namespace Services.Requests
 
             // The flag is set after the first pair, so "&" separates pairs and never comes before
             // the first one.
-            bool isFirst = false;
+            bool afterFirstPair = false;
 
             string queryString = QueryDelimiter;
 
             foreach (KeyValuePair<string, string> pair in queryStringParameters)
             {
-                if (isFirst)
+                if (afterFirstPair)
                 {
                     queryString += QueryKVDelimiter;
                 }
                 queryString = queryString + pair.Key + KVDissotiator;
                 queryString += pair.Value;
-                isFirst = true;
+                afterFirstPair = true;
             }
 
             return queryString;
