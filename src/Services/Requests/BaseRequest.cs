@@ -62,7 +62,7 @@ namespace Services.Requests
                 if (processHandler != null)
                 {
                     bool handled = processHandler.ProcessRequest(this, response);
-                    if (handled != true)
+                    if (!handled)
                     {
                         OnRequestFinished(response);
                     }

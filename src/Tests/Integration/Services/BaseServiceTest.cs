@@ -113,9 +113,7 @@ namespace Tests.Integration.Services
 				return false;
 			}
 
-			// The as-cast also catches a model of another type, reported the same way as a null
-			// model.
-			TModel model = this.Response.Model as TModel;
+			TModel model = this.Response.Model;
 			if (model == null)
 			{
 				reason = "Request response is null or not a model of type " + typeof(TModel).FullName;
